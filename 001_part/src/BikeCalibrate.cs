@@ -107,7 +107,7 @@ public class BikeCalibrate : GUIBase
         BikeCalibratePersist pk = new BikeCalibratePersist();
         if (pk.Load(Main.g_pkMyBikeSystem.GetBikeID()))
         {
-            GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CStartData)null, (GUIBase.CHideData)null, false, true);
+            GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CInitData)null, (GUIBase.CStartData)null, false, true);
         }
     }
 
@@ -249,7 +249,7 @@ public class BikeCalibrate : GUIBase
     {
         // Removes this screen component only; its GameObject and loader stay until DestroyUI.
         Destroy(this.gameObject.GetComponent("BikeCalibrate"));
-        GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CStartData)null, (GUIBase.CHideData)null, false, true);
+        GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CInitData)null, (GUIBase.CStartData)null, false, true);
     }
     public override void EndUI()
     {

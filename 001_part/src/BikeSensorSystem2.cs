@@ -8,6 +8,17 @@ using System;
 public class BikeSensorSystem2 : MonoBehaviour
 {
     /// <summary>
+    /// The values that GetStatus gives; 2 means connected.
+    /// </summary>
+    public enum eBikeStatus
+    {
+        STATUS_UNINITIALIZED = 0,
+        STATUS_MISSING_TRACE_PERMISSION = 1,
+        STATUS_OK = 2,
+        STATUS_AUTH_NOT_PASSED = 3,
+    }
+
+    /// <summary>
     /// One decoded button change. The button number comes from the high bits and the down flag from
     /// bit 0.
     /// </summary>

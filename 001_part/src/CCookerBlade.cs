@@ -61,7 +61,7 @@ class CNormalState : CCookerState
         rCurrentLeft.x = rOriLeft.x - fMonWidth;
         if (fSpeed > 0.1f)
         {
-            if ((m_eCurrentGrowth == eMonsterGrowth.IDLE) || (m_eCurrentGrowth == eMonsterGrowth.EGG_1) || (m_eCurrentGrowth == eMonsterGrowth.EGG_2))
+            if ((m_eCurrentGrowth == eMonsterGrowth.EGG) || (m_eCurrentGrowth == eMonsterGrowth.EGG_1) || (m_eCurrentGrowth == eMonsterGrowth.EGG_2))
             {
                 m_onChangeState(eCookerState.SPOON);   
             }

@@ -56,7 +56,7 @@ public class FakeClientController : MonoBehaviour {
 		Main.SetFakeMsg(NetProtocol.kG2C_CharSpeed);
 		
 		NetProtocol.kG2C_CharCommend.uiID = m_uiFakeID;
-		NetProtocol.kG2C_CharCommend.btCmd = (byte)eCharMoveState.DOUBLE_JUMP;
+		NetProtocol.kG2C_CharCommend.btCmd = 0x02; // jump to rope 1, as RopePlayer.SetCommand reads it
 		Main.SetFakeMsg(NetProtocol.kG2C_CharCommend);
 
 		NetProtocol.kG2C_CharPosi.uiID = m_uiFakeID;

@@ -184,7 +184,7 @@ public class GUICooker : GUIBase
 		if (this.arState != null && this.arState[this.iCurrentState] != null && this.m_mon != null)
 		{
 			// Egg stages and INVALID do not trigger the one-second hurray.
-			if (this.m_mon.GrowthState != eMonsterGrowth.INVALID && this.m_mon.GrowthState != eMonsterGrowth.EGG_1 && this.m_mon.GrowthState != eMonsterGrowth.EGG_2)
+			if (this.m_mon.GrowthState != eMonsterGrowth.EGG && this.m_mon.GrowthState != eMonsterGrowth.EGG_1 && this.m_mon.GrowthState != eMonsterGrowth.EGG_2)
 			{
 				this.m_bIsHurray = true;
 				this.m_fHurrayEndTime = Time.time + 1f;

@@ -95,7 +95,7 @@ public class GUIGameReadMe : GUIBase {
     private void Update() {
         MsgBase msg = Main.GetNetMsg();
         if (msg != null) {
-            if (msg.m_sType == (int)eNetProtocolType.Res_LoadGameOK) {
+            if (msg.m_sType == (int)eNetProtocolType.G2C_ResEnterGame) {
                 GUIManager.EnableGUI(eGUIName.MATCH, null, null, false, true);
             }
         }

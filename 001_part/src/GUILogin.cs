@@ -138,7 +138,7 @@ public class GUILogin : GUIBase {
 
     private IEnumerator DisconnectAndLink() {
         yield return new WaitForSeconds(1f);
-        Main.m_kNetBase.AddService(Main.BRINOVO_GAME_SERVICE);
+        Main.m_kNetBase.AddService(Main.LALA_GAME_SERVICE);
 		NetProtocol.kC2S_Login.zSession = Main.m_kNetBase.GetAuthKey();
         Main.m_kNetBase.SendGameMessage(NetProtocol.kC2S_Login);
     }
@@ -229,7 +229,7 @@ public class GUILogin : GUIBase {
                 Debug.Log("----- got L2C_Login -----------");
 	            NetProtocol.kL2C_Login = msg as NetProtocol.L2C_Login;
 	            if (NetProtocol.kL2C_Login != null) {
-	                Main.m_kNetBase.AddService(Main.BRINOVO_GAME_SERVICE);
+	                Main.m_kNetBase.AddService(Main.LALA_GAME_SERVICE);
 
                     NetProtocol.kC2S_Login.zSession = NetProtocol.kC2L_ReqAcc.szSession;
 

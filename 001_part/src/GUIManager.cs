@@ -84,7 +84,7 @@ public class GUIManager : MonoBehaviour
     /// Returns immediately; the switch runs as a coroutine on the instance. Before Start has set
     /// m_instance, the call does nothing apart from hiding the background.
     /// </summary>
-    static public void EnableGUI(eGUIName eNum, GUIBase.CInitData data, GUIBase.CStartData startData, bool bIsNewInstance = false, bool bSwitchLeft = true)
+    static public void EnableGUI(eGUIName eNum, GUIBase.CInitData data = null, GUIBase.CStartData startData = null, bool bIsNewInstance = false, bool bSwitchLeft = true)
     {
         m_bIsDrawBG = false;
         Debug.LogWarning("EnableGUI " + eNum);

@@ -246,19 +246,19 @@ public class GUIMatch : GUIBase {
 		tmpMsg = Main.GetNetMsg ();
 		if (null != tmpMsg) {
 			Debug.Log ("[GUIMatch] get " + tmpMsg.m_sType + (eNetProtocolType)(tmpMsg.m_sType));
-			if ((ushort)eNetProtocolType.kG2C_MyData == tmpMsg.m_sType) {
+			if ((ushort)eNetProtocolType.G2C_ResEnterGame == tmpMsg.m_sType) {
 				m_arNameCard[0].SetData (Main.GetMainPlayerName(), (uint)Main.GetHighScore(), Main.GetWinPlay(), Main.GetTotalPlay());
-			} else if ((ushort)eNetProtocolType.kG2C_GameStart == tmpMsg.m_sType) {
+			} else if ((ushort)eNetProtocolType.G2C_MatchSucc == tmpMsg.m_sType) {
 				if (null != match) {
 					match.Go(OnGoFinish);
 				} else {
 					m_bIsGo = true;
 				}
-			} else if ((ushort)eNetProtocolType.kG2C_PlyEnter == tmpMsg.m_sType) {
+			} else if ((ushort)eNetProtocolType.G2C_PlyEnter == tmpMsg.m_sType) {
 				OnPlayerEnter (tmpMsg as NetProtocol.G2C_PlyEnter);
-			} else if ((ushort)eNetProtocolType.kG2C_PlyEnterFake == tmpMsg.m_sType) {
+			} else if ((ushort)eNetProtocolType.G2C_PlyEnterFake == tmpMsg.m_sType) {
 				OnPlayerEnter (tmpMsg as NetProtocol.G2C_PlyEnterFake);
-			} else if ((ushort)eNetProtocolType.kG2C_PlyLeave == tmpMsg.m_sType) {
+			} else if ((ushort)eNetProtocolType.G2C_PlyLeave == tmpMsg.m_sType) {
 				NetProtocol.G2C_PlyLeave tmp = tmpMsg as NetProtocol.G2C_PlyLeave;
 				if (null != tmp && null != match) {
 					for (int j = 0; j < m_uiRoomMem.Length; ++j) {
@@ -274,7 +274,7 @@ public class GUIMatch : GUIBase {
 						Debug.Log ("i " + m_uiRoomMem[i]);
 					}
 				}
-			} else if ((ushort)eNetProtocolType.kG2C_MapID == tmpMsg.m_sType) {
+			} else if ((ushort)eNetProtocolType.G2C_StartGame == tmpMsg.m_sType) {
 				SwitchMap ();
 			}
 		}

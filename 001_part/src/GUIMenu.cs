@@ -426,12 +426,12 @@ public class GUIMenu : GUIBase
     {
         CancelInvoke("AdjustCenter");
     }
-    void OnClimb(System.EventArgs e)
+    void OnClimb(EventArgs e)
     {
         Main.SetGameType(eGameType.ROPE_DISTANCE);
         GUIManager.EnableGUI(eGUIName.GAME_README, null, null, false, true);
     }
-    void OnGold(System.EventArgs e)
+    void OnGold(EventArgs e)
     {
         Main.SetGameType(eGameType.ROPE_GOLD);
         GUIManager.EnableGUI(eGUIName.GAME_README, null, null, false, true);
@@ -445,11 +445,11 @@ public class GUIMenu : GUIBase
     {
     }
 
-    void OnL(System.EventArgs e)
+    void OnL(EventArgs e)
     {
         OnUpPushed();
     }
-    void OnR(System.EventArgs e)
+    void OnR(EventArgs e)
     {
         OnDownPushed();
     }

@@ -246,12 +246,12 @@ public class GUIMonster : GUIBase
 		m_loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "lvlUpBG_2", SetLvlUpTexture, 1);
 		
 		// Two eye textures per growth stage: open and blink.
-		m_arTexAllEye = new Texture2D[(int)eMonsterGrowth.MAX*2];		
-		m_arTexAllCupBack = new Texture2D[(int)eMonsterGrowth.MAX];
-		m_arTexAllCup = new Texture2D[(int)eMonsterGrowth.MAX];
+		m_arTexAllEye = new Texture2D[(int)eMonsterGrowth.NUM*2];		
+		m_arTexAllCupBack = new Texture2D[(int)eMonsterGrowth.NUM];
+		m_arTexAllCup = new Texture2D[(int)eMonsterGrowth.NUM];
 		
 		{
-			for(int i = 0; i < (int)eMonsterGrowth.MAX; i++)
+			for(int i = 0; i < (int)eMonsterGrowth.NUM; i++)
 			{
 				MonsterGrowthData data = m_monster.GetGrowthData((eMonsterGrowth)(i));
 				if(data != null)
@@ -752,7 +752,7 @@ public class GUIMonster : GUIBase
 		m_queueHeart.Enqueue(new Heart(new Rect(vRect.x, vRect.y, m_rHeart.height, m_rHeart.height)));
 		
 		// Big hearts appear only after the egg stages, with a 1 in 30 chance per click.
-		if(m_monster.GrowthState != eMonsterGrowth.BIRTH && 
+		if(m_monster.GrowthState != eMonsterGrowth.EGG && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_1 && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_2 && 
 		Random.Range(0, 30) == 0)
@@ -796,7 +796,7 @@ public class GUIMonster : GUIBase
 	
 	private void OnLevelUp()
 	{
-		if(m_monster.GrowthState != eMonsterGrowth.BIRTH && 
+		if(m_monster.GrowthState != eMonsterGrowth.EGG && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_1 && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_2)
 		{
@@ -811,7 +811,7 @@ public class GUIMonster : GUIBase
 		
 		// Only stages after CHILD play the full level-up grow animation. Earlier stages just
 		// resize.
-		if(m_monster.GrowthState != eMonsterGrowth.BIRTH && 
+		if(m_monster.GrowthState != eMonsterGrowth.EGG && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_1 && 
 		m_monster.GrowthState != eMonsterGrowth.EGG_2 &&
 		m_monster.GrowthState != eMonsterGrowth.CHILD)

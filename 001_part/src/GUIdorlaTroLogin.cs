@@ -145,7 +145,7 @@ public class GUIdorlaTroLogin : GUIBase
 			System.IntPtr MainServiceInterface = connectManagerAndroid.GetMainServiceInterface();
 			// Global Channel Context
 			System.IntPtr GContext = System.IntPtr.Zero;
-			m_kdorlaTroLoginAPI = new dorlaTroLoginAPI(CNetClient, MainServiceInterface, GContext, Main.BRINOVO_MAIN_SERVICE );
+			m_kdorlaTroLoginAPI = new dorlaTroLoginAPI(CNetClient, MainServiceInterface, GContext, Main.LALA_MAIN_SERVICE );
 		}
 	}
 	

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class Language : MonoBehaviour
 {
-	private static 	eLanguageType					m_eType = eLanguageType.CHT;
+	private static 	eLanguageType					m_eType = eLanguageType.CHINESE;
 	private static 	Dictionary<int, string>			m_dText;
 
 	void Start ()

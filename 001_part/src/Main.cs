@@ -296,14 +296,14 @@ public class Main : MonoBehaviour
 
         // Location, map change and move messages are left out of the detailed log, which keeps the
         // log readable.
-        if (msg.m_sType != (short)eNetProtocolType.RES_PLAYER_LOCATION && msg.m_sType != (short)eNetProtocolType.RES_CHANGEMAP && msg.m_sType != (short)eNetProtocolType.RES_PLAYER_MOVE)
+        if (msg.m_sType != (short)eNetProtocolType.G2C_CharPosi && msg.m_sType != (short)eNetProtocolType.G2C_CharCommend && msg.m_sType != (short)eNetProtocolType.G2C_CharSpeed)
         {
             Debug.Log("-- get msg " + (eNetProtocolType)msg.m_sType + " " + msg.m_sType + " " + m_msg);
             msg.Log();
         }
         Debug.Log("-- get msg " + (eNetProtocolType)msg.m_sType + " " + msg.m_sType + " " + m_msg);
 
-        if(msg.m_sType == (short)eNetProtocolType.RES_LOGIN)
+        if(msg.m_sType == (short)eNetProtocolType.G2C_Login)
         {
             Debug.Log("!!!");
             // The application counts as activated as soon as a login reply arrives. The login data
@@ -317,35 +317,35 @@ public class Main : MonoBehaviour
                 Debug.Log("@@@" + uiSysTime);
             }
         }
-        else if (msg.m_sType == (short)eNetProtocolType.RES_ERRCODE)
+        else if (msg.m_sType == (short)eNetProtocolType.Res_ErrCode)
         {
             GUIManager.ShowError(msg as NetProtocol.Res_ErrCode);
         }
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_RES_ENTER_GAME)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_ResEnterGame)
         {
             m_gameData.SetResEnterGame(msg as NetProtocol.G2C_ResEnterGame);
         }
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_MATCH_SUCC)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_MatchSucc)
         {
             m_gameData.SetMatchSucc(msg as NetProtocol.G2C_MatchSucc);
         }
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_ENTER_PLAYER)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_PlyEnter)
         {
             m_gameData.SetPlyEnter(msg as NetProtocol.G2C_PlyEnter);
         }
-		else if(msg.m_sType == (short)eNetProtocolType.G2C_ENTER_PLAYER_FAKE)
+		else if(msg.m_sType == (short)eNetProtocolType.G2C_PlyEnterFake)
 		{
 			m_gameData.SetPlyEnterFake(msg as NetProtocol.G2C_PlyEnterFake);
 		}
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_LEAVE_PLAYER)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_PlyLeave)
         {
             m_gameData.SetPlyLeave(msg as NetProtocol.G2C_PlyLeave);
         }
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_START_GAME)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_StartGame)
         {
             m_gameData.SetStartGame(msg as NetProtocol.G2C_StartGame);
         }
-        else if (msg.m_sType == (short)eNetProtocolType.G2C_RESULT_RID)
+        else if (msg.m_sType == (short)eNetProtocolType.G2C_Result)
         {
             m_gameData.SetResult(msg as NetProtocol.G2C_Result);
         }

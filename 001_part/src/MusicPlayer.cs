@@ -68,7 +68,7 @@ public class MusicPlayer : MonoBehaviour
     /// </summary>
     /// <param name="eMusicClipName"></param>
     /// <param name="fFadeOutTime"></param>
-    public void Play( eMusicName eMusicClipName, float fFadeOutTime )
+    public void Play( eMusicName eMusicClipName, float fFadeOutTime = 1.0f )
 	{
 		Play( eMusicClipName.ToString().ToLower(), fFadeOutTime );
 	}

@@ -399,13 +399,13 @@ public class SeaController : GameController
 		
 		if( null != kMsg )
 		{
-			if(kMsg.m_sType == (short)eMsg.MSG_G2C_StartGame)
+			if(kMsg.m_sType == (short)eNetProtocolType.G2C_StartGame)
 			{
 				bIsGetStart = true;
 				Debug.Log("[SeaController] G2C_StartGame");
 				InitGame();
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_ApplySkill)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ApplySkill)
 			{
 				NetProtocol.kG2C_ApplySkill = kMsg as NetProtocol.G2C_ApplySkill;
 				
@@ -416,33 +416,33 @@ public class SeaController : GameController
 					ApplySkill(0.2f, NetProtocol.kG2C_ApplySkill.btSkill, NetProtocol.kG2C_ApplySkill.uiSourceID, NetProtocol.kG2C_ApplySkill.TargetID);
 				}
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_CharPosi)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_CharPosi)
 			{
 				SetPosi(kMsg as NetProtocol.G2C_CharPosi);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_ResActiveTrigger)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ResActiveTrigger)
 			{
 				NetProtocol.kG2C_ResActiveTrigger = kMsg as NetProtocol.G2C_ResActiveTrigger;
 				
 				ActiveSlideBarrier(NetProtocol.kG2C_ResActiveTrigger.usID, NetProtocol.kG2C_ResActiveTrigger.iTime);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_ResHitSlideBarrier)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ResHitSlideBarrier)
 			{
 				OnHitSlideBarrier(kMsg as NetProtocol.G2C_ResHitSlideBarrier);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_CharSpeed)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_CharSpeed)
 			{
 				SetInput(kMsg as NetProtocol.G2C_CharSpeed);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_CharCommend)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_CharCommend)
 			{
 				SetCommend(kMsg as NetProtocol.G2C_CharCommend);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_ReqFinish)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ReqFinish)
 			{
 				OnGetFinish(kMsg as NetProtocol.G2C_ReqFinish);
 			}
-			else if(kMsg.m_sType == (short)eMsg.MSG_G2C_EndGame)
+			else if(kMsg.m_sType == (short)eNetProtocolType.G2C_Result)
 			{
 				// The result waits until the four-second switch ends; if it arrives sooner,
 				// OnSwitchFinal shows it.

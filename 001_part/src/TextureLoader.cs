@@ -49,7 +49,7 @@ private void Awake()
     m_curLoadingJob = new WWWLoadingJob[m_iPipeCount];
 }
 
-public void CoroutineGetTexture(eResourceType eType, string szName, SetIndexedTexture setTexture, int iIndex)
+public void CoroutineGetTexture(eResourceType eType, string szName, SetIndexedTexture setTexture, int iIndex = 0)
 {
     m_bIsLoading = true;
     coroutineGetTextureInOrder(eType, szName, setTexture, iIndex);
