@@ -112,7 +112,9 @@ namespace UnityEngine
             object[] values = m.args.Select((code, i) => Arg(code, args[i])).ToArray();
             if (m.name == "<init>") return Activator.CreateInstance(m.type, values);
             object target = Deref(obj);
-            bool isStatic = target == null || target is Type;
+            MethodInfo declared = m.type.GetMethods().First(x => x.Name == m.name && x.GetParameters().Length == values.Length);
+            if (!declared.IsStatic && target == null) return null; // a call on a null object does nothing here
+            bool isStatic = declared.IsStatic;
             MethodInfo mi = m.type.GetMethods(BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance))
                 .First(x => x.Name == m.name && x.GetParameters().Length == values.Length);
             if (!isStatic && !m.type.IsInstanceOfType(target)) throw new InvalidOperationException("JNI: object is not a " + m.type.Name);

@@ -43,7 +43,7 @@ namespace UnityEngine
             if (!m_styles.TryGetValue(name, out GUIStyle s)) m_styles[name] = s = new GUIStyle { name = name };
             return s;
         }
-        public GUIStyle FindStyle(string name) { m_styles.TryGetValue(name, out GUIStyle s); return s; }
+        public GUIStyle FindStyle(string name) { GUIStyle s = null; if (name != null) m_styles.TryGetValue(name, out s); return s; }
         public GUIStyle window { get { return GetStyle("window"); } }
         public GUIStyle label { get { return GetStyle("label"); } }
         public GUIStyle button { get { return GetStyle("button"); } }

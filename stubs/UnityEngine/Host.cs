@@ -46,7 +46,7 @@ namespace UnityEngine
                 if (s_types.TryGetValue(name, out Type t)) return t;
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    t = a.GetType(name, false);
+                    t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
                     if (t != null) break;
                 }
                 s_types[name] = t;
@@ -192,7 +192,7 @@ namespace UnityEngine
                 if (b.m_bAwoken) Call(b, "OnDestroy");
             }
             obj.m_bDestroyed = true;
-            if (obj is Component comp && !(obj is Transform)) comp.gameObject.m_components.Remove(comp);
+            if (obj is Component comp && !(obj is Transform)) comp.gameObject.m_components.RemoveAll(c => ReferenceEquals(c, comp));
             s_routines.RemoveAll(r => r.owner == (object)obj);
             s_invokes.RemoveAll(i => i.owner == (object)obj);
         }
@@ -211,6 +211,7 @@ namespace UnityEngine
             Time.deltaTime = FrameStep;
             Time.time += FrameStep;
             FrameCount++;
+            WWW.TakeAnswers();
 
             foreach (MonoBehaviour b in Behaviours().Where(b => !b.m_bStarted))
             {

@@ -25,7 +25,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
-        public override bool Equals(object o) { return o is Object other ? this == other : (o == null && IsNull(this)); }
+        public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && m_bDestroyed); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 

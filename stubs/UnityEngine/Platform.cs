@@ -186,39 +186,53 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects) mainAsset = null; }
     }
 
-    /// <summary>Reads a plain path or file:// URL from disk, and an http:// URL through HttpClient, in the background.</summary>
+    /// <summary>Reads a plain path or file:// URL from disk at once, and an http:// URL through HttpClient in
+    /// the background; an http answer is taken at the start of a frame, so it never changes between
+    /// two reads in one frame.</summary>
     public class WWW : IDisposable
     {
         static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        readonly Task m_task;
+        static readonly List<WWW> s_pending = new List<WWW>();
+        Task<byte[]> m_task;
         byte[] m_bytes;
         AssetBundle m_bundle;
         public string url { get; private set; }
         public string error { get; private set; }
+        public bool isDone { get; private set; }
 
         public WWW(string url)
         {
             this.url = url;
-            m_task = Task.Run(async () =>
+            if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
-                try
+                m_task = Task.Run(async () =>
                 {
-                    if (url.StartsWith("http://") || url.StartsWith("https://"))
-                    {
-                        HttpResponseMessage r = await s_http.GetAsync(url);
-                        if (!r.IsSuccessStatusCode) { error = (int)r.StatusCode + " " + r.ReasonPhrase; return; }
-                        m_bytes = await r.Content.ReadAsByteArrayAsync();
-                    }
-                    else
-                        m_bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url);
-                }
-                catch (Exception e) { error = e.Message; }
-            });
+                    HttpResponseMessage r = await s_http.GetAsync(url);
+                    if (!r.IsSuccessStatusCode) throw new HttpRequestException((int)r.StatusCode + " " + r.ReasonPhrase);
+                    return await r.Content.ReadAsByteArrayAsync();
+                });
+                lock (s_pending) s_pending.Add(this);
+                return;
+            }
+            try { m_bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url); }
+            catch (Exception e) { error = e.Message; }
+            isDone = true;
         }
 
-        public bool isDone { get { return m_task.IsCompleted; } }
+        internal static void TakeAnswers()
+        {
+            lock (s_pending)
+                foreach (WWW w in s_pending.Where(w => w.m_task.IsCompleted).ToList())
+                {
+                    s_pending.Remove(w);
+                    if (w.m_task.IsCompletedSuccessfully) w.m_bytes = w.m_task.Result;
+                    else w.error = w.m_task.Exception == null ? "cancelled" : w.m_task.Exception.GetBaseException().Message;
+                    w.isDone = true;
+                }
+        }
+
         public float progress { get { return isDone ? 1 : 0; } }
-        public byte[] bytes { get { m_task.Wait(); return m_bytes ?? new byte[0]; } }
+        public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { return new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) }; } }
         public AssetBundle assetBundle
