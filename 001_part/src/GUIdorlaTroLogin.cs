@@ -98,11 +98,11 @@ public class GUIdorlaTroLogin : GUIBase
 			case 3:
 				Debug.LogError("Login Failed");
 				// 로그인 실패
-				GUIManager.EnableGUI(eGUIName.DORLATRO_LOGIN, null, null, false, true);
+				GUIManager.EnableGUI(eGUIName.DORLATRO_LOGIN, null, null, true, true);
 				break;
 			case 4:
 				Debug.LogError("Net dead");
-				GUIManager.EnableGUI( eGUIName.DORLATRO_LOGIN, null, null, false, true );
+				GUIManager.EnableGUI( eGUIName.DORLATRO_LOGIN, null, null, true, true );
 				break;
 			}
 		}

@@ -13,6 +13,9 @@ namespace dorlatro.bike.unity
         public static int SpeedValue;
         public static int TurnValue = 146;
         public static string BikeID = "bike-0001";
+        /// <summary>The last resistance and software control the game set, -1 and false before any.</summary>
+        public static int MagnetResist = -1;
+        public static bool SoftwareControl;
         static readonly Queue<int> s_events = new Queue<int>();
 
         int m_iStatus;
@@ -44,7 +47,16 @@ namespace dorlatro.bike.unity
         }
 
         public void ClearAllButtonEvent() { lock (s_events) s_events.Clear(); }
-        public void SetMagnetResist(int value) { Console.WriteLine("[bike] magnet resistance " + value); }
-        public void SWControlMagnetResist(bool enable) { Console.WriteLine("[bike] software magnet control " + (enable ? "on" : "off")); }
+        public void SetMagnetResist(int value)
+        {
+            MagnetResist = value;
+            Console.WriteLine("[bike] magnet resistance " + value);
+        }
+
+        public void SWControlMagnetResist(bool enable)
+        {
+            SoftwareControl = enable;
+            Console.WriteLine("[bike] software magnet control " + (enable ? "on" : "off"));
+        }
     }
 }

@@ -63,7 +63,8 @@ namespace UnityEngine
         public string Kind;   // Label, Button, Box, Texture, Window, Slider
         public string Text;   // the text, or the texture's name
         public Rect Rect;     // on the screen
-        public override string ToString() { return string.Format("{0,-7} {1,-42} \"{2}\"", Kind, Rect, Text); }
+        public string Style;  // the style's name, if any
+        public override string ToString() { return string.Format("{0,-20} {1,-42} \"{2}\"", Kind + (string.IsNullOrEmpty(Style) ? "" : "[" + Style + "]"), Rect, Text); }
     }
 
     public static class GUI
@@ -100,10 +101,10 @@ namespace UnityEngine
             return new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y));
         }
 
-        internal static Rect Record(string kind, string text, Rect r)
+        internal static Rect Record(string kind, string text, Rect r, GUIStyle style = null)
         {
             Rect screen = ToScreen(r);
-            s_drawing.Add(new GUIDrawn { Kind = kind, Text = text ?? string.Empty, Rect = screen });
+            s_drawing.Add(new GUIDrawn { Kind = kind, Text = text ?? string.Empty, Rect = screen, Style = style == null ? null : style.name });
             return screen;
         }
 
@@ -115,13 +116,13 @@ namespace UnityEngine
         }
 
         public static void Label(Rect r, string text) { Record("Label", text, r); }
-        public static void Label(Rect r, string text, GUIStyle style) { Record("Label", text, r); }
+        public static void Label(Rect r, string text, GUIStyle style) { Record("Label", text, r, style); }
         public static void Label(Rect r, Texture tex) { Record("Label", tex == null ? "" : tex.name, r); }
         public static void Box(Rect r, string text) { Record("Box", text, r); }
-        public static void Box(Rect r, string text, GUIStyle style) { Record("Box", text, r); }
+        public static void Box(Rect r, string text, GUIStyle style) { Record("Box", text, r, style); }
         public static void Box(Rect r, Texture tex) { Record("Box", tex == null ? "" : tex.name, r); }
         public static bool Button(Rect r, string text) { return Clicked(Record("Button", text, r)); }
-        public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(Record("Button", text, r)); }
+        public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(Record("Button", text, r, style)); }
         public static bool Button(Rect r, Texture tex) { return Clicked(Record("Button", tex == null ? "" : tex.name, r)); }
         public static bool Button(Rect r, Texture tex, GUIStyle style) { return Button(r, tex); }
         public static void DrawTexture(Rect r, Texture tex) { if (tex != null) Record("Texture", tex.name, r); }
