@@ -350,7 +350,7 @@ public class GUIMatch : GUIBase {
 			CancelInvoke ("LoadMap");
 			m_bIsLoadingScene = true;
 
-			Application.LoadLevelAsync ("login");
+			Application.LoadLevelAsync ("Login");
 		}
 	}
 

@@ -259,11 +259,17 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Called with a level's name when it has been loaded: scenes are not here, so whoever
+        /// needs a scene's objects (a test) builds them then.</summary>
+        public static Action<string> LevelLoaded;
+
         /// <summary>A level load without scenes: keeps only the objects under DontDestroyOnLoad.</summary>
-        internal static void LoadLevel(string name)
+        internal static void LoadLevel(string name, bool additive = false)
         {
-            foreach (GameObject g in LiveObjects().Where(g => g.transform.parent == null && !g.m_bKeepOnLoad)) DestroyNow(g);
+            if (!additive)
+                foreach (GameObject g in LiveObjects().Where(g => g.transform.parent == null && !g.m_bKeepOnLoad)) DestroyNow(g);
             Application.loadedLevelName = name;
+            if (LevelLoaded != null) LevelLoaded(name);
         }
 
         /// <summary>What Unity does on exit: OnApplicationPause(true), OnApplicationQuit, then every object destroyed.</summary>
@@ -287,6 +293,7 @@ namespace UnityEngine
             s_objects.Clear(); s_routines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear();
             Time.time = 0; FrameCount = 0; QuitRequested = false;
             Application.loadedLevelName = string.Empty;
+            LevelLoaded = null;
         }
     }
 }

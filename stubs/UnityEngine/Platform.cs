@@ -88,7 +88,7 @@ namespace UnityEngine
         }
         public static void LoadLevel(string name) { Host.LoadLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { Host.LoadLevel(name); return new AsyncOperation { isDone = true }; }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name) { Application.loadedLevelName = name; return new AsyncOperation { isDone = true }; }
+        public static AsyncOperation LoadLevelAdditiveAsync(string name) { Host.LoadLevel(name, true); return new AsyncOperation { isDone = true }; }
         public static void OpenURL(string url) { Console.WriteLine("[open url] " + url); }
         public static void Quit() { Console.WriteLine("[quit]"); Host.QuitRequested = true; }
     }

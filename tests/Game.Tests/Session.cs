@@ -18,11 +18,12 @@ public sealed class Session : IDisposable
     public readonly GameServer Server;
     public readonly WebServer Web;
     public readonly string Folder;
+    public bool KeepFolder;
 
-    public Session(int version = 14, int webPort = 0)
+    public Session(int version = 14, int webPort = 0, string folder = null)
     {
         Host.Reset();
-        Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = Folder;
         BikeAPI.ServiceInstalled = true;
         BikeAPI.SpeedValue = 0;
@@ -84,6 +85,6 @@ public sealed class Session : IDisposable
         Server.Stop();
         Web.Stop();
         Environment.SetEnvironmentVariable("GAME_SERVER", null);
-        try { Directory.Delete(Folder, true); } catch (IOException) { }
+        if (!KeepFolder) try { Directory.Delete(Folder, true); } catch (IOException) { }
     }
 }
