@@ -256,22 +256,24 @@ public class GameServer
         if (room.Started && Now >= room.EndTime) Finish(room);
     }
 
-    /// <summary>The result, best score first: heights in tenths, or gold counts.</summary>
+    /// <summary>The result: the riders' scores (heights in tenths, or gold counts) and ids in the room's
+    /// order, in RoomSize slots each followed by a comma, empty slots 0. A simulated rival's slot stays 0:
+    /// the client puts in the score it reported.</summary>
     void Finish(Room room)
     {
         m_rooms.Remove(room);
-        var scores = room.Members.Select(m => new { m.Rider, m.Score }).ToList();
-        if (room.Fake != null) scores.Add(new { Rider = room.Fake, Score = room.FakeScore });
-        scores = scores.OrderByDescending(s => s.Score).ToList();
-        NetProtocol.G2C_Result result = new NetProtocol.G2C_Result
+        string scores = string.Empty, ids = string.Empty;
+        for (int i = 0; i < RoomSize; i++)
         {
-            szScoreList = string.Join(",", scores.Select(s => s.Score)),
-            szIDList = string.Join(",", scores.Select(s => s.Rider.ID)),
-        };
+            scores += (i < room.Members.Count ? room.Members[i].Score : 0) + ",";
+            ids += (i < room.Members.Count ? room.Members[i].Rider.ID : (MsgBase.Long6)0) + ",";
+        }
+        NetProtocol.G2C_Result result = new NetProtocol.G2C_Result { szScoreList = scores, szIDList = ids };
+        int best = room.Members.Max(m => m.Score);
         foreach (Client m in room.Members)
         {
             m.Rider.TotalPlay++;
-            if (scores[0].Rider == m.Rider) m.Rider.WinPlay++;
+            if (m.Score == best && (room.Fake == null || m.Score > room.FakeScore)) m.Rider.WinPlay++;
             m.Rider.HighScore = (ushort)Math.Max(m.Rider.HighScore, m.Score);
             m.Room = null;
             Send(m, result);

@@ -37,6 +37,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         internal static void Register(GameObject go) { s_objects.Add(go); }
+        internal static void Unregister(GameObject go) { s_objects.Remove(go); }
         internal static IEnumerable<GameObject> LiveObjects() { return s_objects.Where(g => !g.m_bDestroyed).ToList(); }
 
         internal static Type FindType(string name)
@@ -93,7 +94,7 @@ namespace UnityEngine
             if (b.m_bAwoken) return;
             b.m_bAwoken = true;
             Call(b, "Awake");
-            if (b.isActiveAndEnabled) Call(b, "OnEnable");
+            b.Refresh();
         }
 
         // ---------------------------------------------------------------- coroutines
@@ -188,7 +189,7 @@ namespace UnityEngine
             }
             if (obj is Behaviour b)
             {
-                if (b.isActiveAndEnabled && b.m_bAwoken) Call(b, "OnDisable");
+                if (b.m_bLive) { b.m_bLive = false; Call(b, "OnDisable"); }
                 if (b.m_bAwoken) Call(b, "OnDestroy");
             }
             obj.m_bDestroyed = true;

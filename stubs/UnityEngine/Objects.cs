@@ -88,13 +88,11 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (m_bActive == value) return;
-            List<Behaviour> before = AllBehaviours().Where(b => b.isActiveAndEnabled).ToList();
             m_bActive = value;
-            foreach (Behaviour b in AllBehaviours())
+            foreach (Behaviour b in AllBehaviours().ToList())
             {
-                bool now = b.isActiveAndEnabled;
-                if (now && !before.Contains(b)) { Host.EnsureAwake(b); Host.Call(b, "OnEnable"); }
-                else if (!now && before.Contains(b)) Host.Call(b, "OnDisable");
+                if (!b.m_bAwoken && b.gameObject.activeInHierarchy) Host.EnsureAwake(b);
+                else b.Refresh();
             }
         }
         public void SetActiveRecursively(bool value)
@@ -155,6 +153,14 @@ namespace UnityEngine
             return Host.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
+        /// <summary>A GameObject that is an asset, not in the scene: only its copies are.</summary>
+        internal static GameObject Prefab(string name)
+        {
+            GameObject go = new GameObject(name);
+            Host.Unregister(go);
+            return go;
+        }
+
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString());
@@ -206,21 +212,27 @@ namespace UnityEngine
     {
         internal bool m_bEnabled = true;
         internal bool m_bAwoken, m_bStarted;
+        /// <summary>OnEnable was called last, not OnDisable.</summary>
+        internal bool m_bLive;
         public bool enabled
         {
             get { return m_bEnabled; }
             set
             {
-                if (m_bEnabled == value) return;
-                bool was = isActiveAndEnabled;
                 m_bEnabled = value;
-                if (!m_bAwoken) return;
-                if (!was && isActiveAndEnabled) Host.Call(this, "OnEnable");
-                else if (was && !isActiveAndEnabled) Host.Call(this, "OnDisable");
+                if (m_bAwoken) Refresh();
             }
         }
         public bool isActiveAndEnabled { get { return m_bEnabled && m_go != null && m_go.activeInHierarchy && !m_bDestroyed; } }
-        internal void ResetLifeCycle() { m_bAwoken = false; m_bStarted = false; }
+        internal void ResetLifeCycle() { m_bAwoken = false; m_bStarted = false; m_bLive = false; }
+
+        /// <summary>OnEnable when it becomes enabled and active, OnDisable when it stops being so.</summary>
+        internal void Refresh()
+        {
+            if (isActiveAndEnabled == m_bLive) return;
+            m_bLive = !m_bLive;
+            Host.Call(this, m_bLive ? "OnEnable" : "OnDisable");
+        }
     }
 
     public class MonoBehaviour : Behaviour

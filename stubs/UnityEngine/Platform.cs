@@ -143,7 +143,7 @@ namespace UnityEngine
 
     /// <summary>Loads from the Resources folder beside the program. The kind comes from the file's
     /// extension: an image gives a Texture2D, a sound an AudioClip, a .guiskin (one style name a line)
-    /// a GUISkin; null where there is no file, as Unity does.</summary>
+    /// a GUISkin, a .prefab an empty GameObject to instantiate; null where there is no file, as Unity does.</summary>
     public static class Resources
     {
         public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -163,6 +163,7 @@ namespace UnityEngine
             {
                 case ".png": case ".jpg": case ".tga": return new Texture2D(2, 2) { name = name };
                 case ".wav": case ".ogg": case ".mp3": return new AudioClip { name = name };
+                case ".prefab": return GameObject.Prefab(name);
                 case ".guiskin":
                     return new GUISkin(System.Text.Encoding.UTF8.GetString(bytes).Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0)) { name = name };
                 default: return new TextAsset { name = name, text = System.Text.Encoding.UTF8.GetString(bytes) };

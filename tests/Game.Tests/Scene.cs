@@ -22,6 +22,57 @@ public static class Scene
         };
     }
 
+    /// <summary>The match lobby, then a rope map: its camera, the rider and three others, the controller.</summary>
+    public static void BuildMatchAndRopeMap()
+    {
+        Host.LevelLoaded = name =>
+        {
+            if (name == "match") Match();
+            else if (name != "Login") RopeMap();
+        };
+    }
+
+    /// <summary>A rider as the map holds one: a model per state (the running one animated), the state
+    /// effects and the turn notes.</summary>
+    public static RopePlayer Rider(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        RopePlayer player = go.AddComponent<RopePlayer>();
+        for (int i = 0; i < player.arGO.Length; i++)
+        {
+            player.arGO[i] = new GameObject(name + "-model" + i);
+            player.arGO[i].transform.parent = go.transform;
+            player.arGO[i].AddComponent<MeshRenderer>();
+        }
+        player.arGO[1].AddComponent<Animation>().clip = new AnimationClip { name = "run" };
+        player.states = new GameObject[(int)eSkillType.NUM];
+        for (int i = 0; i < player.states.Length; i++) player.states[i] = new GameObject(name + "-state" + i);
+        player.m_rightNote = new GameObject(name + "-right");
+        player.m_leftNote = new GameObject(name + "-left");
+        player.m_fMaxSpeed = 30;
+        go.SetActive(true);
+        return player;
+    }
+
+    public static RopeController RopeMap()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.AddComponent<Camera>();
+        RopePlayer main = Rider("MainPlayer");
+        cam.AddComponent<CameraFollow>();
+        GameObject go = new GameObject("GameController");
+        go.SetActive(false);
+        RopeController rope = go.AddComponent<RopeController>();
+        rope.playerGO = main.gameObject;
+        rope.m_arPlayerGO = new GameObject[3];
+        for (int i = 0; i < 3; i++) rope.m_arPlayerGO[i] = Rider("Player" + i).gameObject;
+        rope.m_fStartX = 0;
+        rope.slideBarrierPerfab = new GameObject("slideBarrier");
+        go.SetActive(true);
+        return rope;
+    }
+
     static void Match()
     {
         GameObject cam = new GameObject("Camera");
