@@ -142,6 +142,7 @@ public class GameServer
         MsgBase msg = (MsgBase)Activator.CreateInstance(t);
         msg.Read(frame);
         Console.WriteLine("[game server] " + (c.Rider == null ? c.Key ?? "?" : c.Rider.Name) + ": " + (eNetProtocolType)type);
+        if (c.Rider == null && !(msg is NetProtocol.C2S_Login || msg is NetProtocol.C2S_CreateChar)) return;
         switch (msg)
         {
             case NetProtocol.C2S_Login m: Login(c, m.zSession); break;
