@@ -102,15 +102,15 @@ public class RulesTests
         {
             s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
             s.Frames(10);
-            GUILoading loading = Object.FindObjectOfType<GUILoading>();
+            System.Func<bool> shown = () => { s.Frames(1); return Session.Shows("loading_ro_a_2"); };
             for (int i = 0; i < 5; i++) GUIManager.EnableLoading(false);
-            Assert.False(loading.enabled);
+            Assert.False(shown());
             GUIManager.EnableLoading(true);
             GUIManager.EnableLoading(true);
             GUIManager.EnableLoading(false);
-            Assert.True(loading.enabled);
+            Assert.True(shown());
             GUIManager.EnableLoading(false);
-            Assert.False(loading.enabled);
+            Assert.False(shown());
         }
     }
 
