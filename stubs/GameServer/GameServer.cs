@@ -42,6 +42,7 @@ public class GameServer
         public int EndTime;
         public Rider Fake;
         public int FakeScore;
+        public int Finished;
     }
 
     public const int RoomSize = 4;
@@ -163,6 +164,7 @@ public class GameServer
             case NetProtocol.C2G_ReqAddSlideBarrier m: ToRoom(c, new NetProtocol.G2C_ResAddSlideBarrier { usID = m_nextBarrier++, iTime = Now, btRope = m.btRope, usY = m.usY }); break;
             case NetProtocol.C2G_ReqGetItem _: if (c.Room != null && c.Room.Type == eGameType.ROPE_GOLD) c.Score++; break;
             case NetProtocol.C2G_ResultFake m: if (c.Room != null) c.Room.FakeScore = m.iScore; break;
+            case NetProtocol.C2G_ResFinish _: if (c.Room != null) ToRoom(c, new NetProtocol.G2C_ReqFinish { btRank = (byte)c.Room.Finished++, uiID = c.Rider.ID }); break;
         }
     }
 

@@ -181,3 +181,40 @@ public class RaceTests
         }
     }
 }
+
+public class SeaRaceTests
+{
+    [Fact]
+    public void SeaRaceStartsAtTheStartTimeAndEndsOnTheResult()
+    {
+        using (Session s = new Session())
+        {
+            s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
+            s.Frames(10);
+            Feed(s, new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
+            Main.SetGameType(eGameType.SEA_SPEED);
+            Feed(s, new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });
+            Feed(s, new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
+            Feed(s, new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1004 });
+            SeaController sea = Scene.SeaMap();
+            sea.enabled = true;
+            SeaPlayer swimmer = GameObject.Find("MainPlayer").GetComponent<SeaPlayer>();
+            Assert.False(swimmer.enabled);
+            s.Until(() => swimmer.enabled, 3, "the start");
+            Assert.Equal(1002, (int)GameObject.Find("Player0").GetComponent<SeaPlayer>().ID);
+            Assert.False(sea.m_arPlayerGO[1].activeSelf);
+
+            s.Frames(100);
+            Main.SetFakeMsg(new NetProtocol.G2C_Result { szScoreList = "0,0,0,0,", szIDList = "1001,1002,0,0," });
+            s.Until(() => GameObject.Find("Main Camera").transform.position == new Vector3(0, 0, 100), 10, "the end");
+            Assert.False(GameObject.Find("Main Camera").GetComponent<CameraFollow>().enabled);
+        }
+    }
+
+    static void Feed(Session s, MsgBase msg)
+    {
+        Main.SetFakeMsg(msg);
+        s.Frames(1);
+        Main.GetNetMsg();
+    }
+}

@@ -55,6 +55,49 @@ public static class Scene
         return player;
     }
 
+    /// <summary>A sea map: its camera, the swimmer and three others, the goal hooks, the controller.</summary>
+    public static SeaController SeaMap()
+    {
+        GameObject cam = new GameObject("Main Camera");
+        cam.AddComponent<Camera>();
+        SeaPlayer main = Swimmer("MainPlayer");
+        cam.AddComponent<CameraFollow>();
+        GameObject go = new GameObject("GameController");
+        go.SetActive(false);
+        SeaController sea = go.AddComponent<SeaController>();
+        sea.playerGO = main.gameObject;
+        sea.m_arPlayerGO = new GameObject[3];
+        for (int i = 0; i < 3; i++) sea.m_arPlayerGO[i] = Swimmer("Player" + i).gameObject;
+        sea.m_goalTrans = new Transform[4];
+        sea.m_goalRootTrans = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            sea.m_goalTrans[i] = new GameObject("goal" + i).transform;
+            sea.m_goalRootTrans[i] = new GameObject("goalRoot" + i).transform;
+        }
+        sea.slideBarrierPerfab = new GameObject("slideBarrier");
+        go.SetActive(true);
+        return sea;
+    }
+
+    static SeaPlayer Swimmer(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        SeaPlayer player = go.AddComponent<SeaPlayer>();
+        for (int i = 0; i < player.arGO.Length; i++)
+        {
+            player.arGO[i] = new GameObject(name + "-model" + i);
+            player.arGO[i].transform.parent = go.transform;
+        }
+        player.arGO[(int)SeaPlayer.eType.RUN_RIGHT].AddComponent<Animation>().clip = new AnimationClip { name = "swim" };
+        player.m_fakeLightGo = new GameObject(name + "-light");
+        player.m_fakeLightGo.AddComponent<MeshRenderer>();
+        player.states = new GameObject[(int)eSkillType.NUM];
+        go.SetActive(true);
+        return player;
+    }
+
     public static RopeController RopeMap()
     {
         GameObject cam = new GameObject("Main Camera");
