@@ -7,47 +7,6 @@ using Xunit;
 
 public class FlowTests
 {
-    /// <summary>Waits until the screen has slid in: only then does it take bike input.</summary>
-    static T WaitScreen<T>(Session s) where T : GUIBase
-    {
-        s.Until(() => Current<T>() && Session.Screen<T>().m_rWindow.x == 0, what: typeof(T).Name);
-        s.Frames(2);
-        return Session.Screen<T>();
-    }
-
-    static void SignIn(Session s, string key)
-    {
-        s.Start().Until(() => LoginAPI.Waiting != null, what: "the platform sign-in");
-        s.Frames(10);
-        LoginAPI.TypeText(key);
-        WaitScreen<GUILogin>(s);
-    }
-
-    static void CreateChar(Session s, string name)
-    {
-        WaitScreen<GUICreateChar>(s);
-        s.Press(eBikeButton.R_RIGHT);
-        Assert.True(TouchScreenKeyboard.TypeText(name));
-        s.Frames(2);
-        s.Press(eBikeButton.L_DOWN);
-        s.Press(eBikeButton.R_RIGHT);
-    }
-
-    /// <summary>A new rider named name, on the menu.</summary>
-    static void ToMenu(Session s, string name)
-    {
-        SignIn(s, "key-" + name);
-        s.Press(eBikeButton.R_RIGHT);
-        CreateChar(s, name);
-        WaitScreen<GUIMenu>(s);
-    }
-
-    static bool Current<T>() where T : GUIBase
-    {
-        T screen = Session.Screen<T>();
-        return screen != null && screen.enabled;
-    }
-
     [Fact]
     public void StartUpPlaysTheMainMusicAndOpensTheSignIn()
     {
@@ -88,16 +47,16 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            SignIn(s, "rider1");
+            s.SignIn("rider1");
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUICreateChar>(s);
-            CreateChar(s, "Alice");
-            WaitScreen<GUIMenu>(s);
+            s.WaitScreen<GUICreateChar>();
+            s.CreateChar("Alice");
+            s.WaitScreen<GUIMenu>();
 
             s.Press(eBikeButton.R_DOWN);
-            WaitScreen<GUILogin>(s);
+            s.WaitScreen<GUILogin>();
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIMenu>(s);
+            s.WaitScreen<GUIMenu>();
             Assert.Null(Session.Screen<GUICreateChar>());
         }
     }
@@ -108,13 +67,13 @@ public class FlowTests
         string folder;
         using (Session s = new Session { KeepFolder = true })
         {
-            SignIn(s, "rider1");
+            s.SignIn("rider1");
             Main.SavePersistString("account", "rider1");
             folder = s.Folder;
         }
         using (Session s = new Session(folder: folder))
         {
-            SignIn(s, "rider1");
+            s.SignIn("rider1");
             Assert.Equal("rider1", Main.LoadPersistString("account"));
         }
     }
@@ -124,7 +83,7 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            ToMenu(s, "Alice");
+            s.ToMenu("Alice");
             Assert.Equal("Alice", Main.GetMainPlayerName());
         }
     }
@@ -134,11 +93,11 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            SignIn(s, "rider1");
+            s.SignIn("rider1");
             s.Press(eBikeButton.R_RIGHT);
-            CreateChar(s, "");
+            s.CreateChar("");
             s.Until(() => Session.Shows("Character not created"), what: "the alert");
-            WaitScreen<GUILogin>(s);
+            s.WaitScreen<GUILogin>();
         }
     }
 
@@ -147,22 +106,22 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            ToMenu(s, "Alice");
+            s.ToMenu("Alice");
             s.Press(eBikeButton.L_DOWN);
             s.Frames(10);
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIGameReadMe>(s);
+            s.WaitScreen<GUIGameReadMe>();
             Assert.Equal(eGameType.ROPE_GOLD, Main.GetGameType());
             Assert.True(Session.Shows("Grab the gold on the way"));
 
             s.Press(eBikeButton.R_DOWN);
-            WaitScreen<GUIMenu>(s);
+            s.WaitScreen<GUIMenu>();
             s.Press(eBikeButton.L_UP);
             s.Frames(10);
             s.Press(eBikeButton.L_DOWN);
             s.Frames(10);
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIGameReadMe>(s);
+            s.WaitScreen<GUIGameReadMe>();
             Assert.Equal(eGameType.ROPE_DISTANCE, Main.GetGameType());
         }
     }
@@ -172,14 +131,14 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            ToMenu(s, "Alice");
+            s.ToMenu("Alice");
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIGameReadMe>(s);
+            s.WaitScreen<GUIGameReadMe>();
             float first = GUI.Drawn.First(d => d.Text == "Pedal to climb the rope").Rect.height;
             s.Until(() => GUI.Drawn.First(d => d.Text == "Pedal to climb the rope").Rect.height < first, 10, "the next note");
 
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIMatch>(s);
+            s.WaitScreen<GUIMatch>();
             s.Until(() => Main.GetMapID() == (ushort)eGameType.ROPE_DISTANCE, what: "G2C_ResEnterGame");
             Assert.True(Session.Shows("Alice"));
             Assert.True(Session.Shows("Won 0 of 0"));
@@ -192,11 +151,11 @@ public class FlowTests
         using (Session s = new Session())
         {
             Scene.BuildMatchAndMaps();
-            ToMenu(s, "Alice");
+            s.ToMenu("Alice");
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIGameReadMe>(s);
+            s.WaitScreen<GUIGameReadMe>();
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIMatch>(s);
+            s.WaitScreen<GUIMatch>();
             s.Until(() => Main.IsFakeClient(), what: "the simulated rival");
             s.Until(() => Session.Shows("Rival"), what: "the rival's card");
             s.Until(() => Main.IsGetStart(), what: "G2C_StartGame");
@@ -211,11 +170,11 @@ public class FlowTests
         {
             Scene.BuildMatchAndMaps();
             s.Server.MatchWait = 60;
-            ToMenu(s, "Alice");
+            s.ToMenu("Alice");
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIGameReadMe>(s);
+            s.WaitScreen<GUIGameReadMe>();
             s.Press(eBikeButton.R_RIGHT);
-            WaitScreen<GUIMatch>(s);
+            s.WaitScreen<GUIMatch>();
 
             using (RawRider bob = new RawRider(s.Server.Port, "key-bob", "Bob"))
             {
@@ -226,7 +185,7 @@ public class FlowTests
             }
 
             s.Press(eBikeButton.R_DOWN);
-            WaitScreen<GUIMenu>(s);
+            s.WaitScreen<GUIMenu>();
         }
     }
 
@@ -235,7 +194,7 @@ public class FlowTests
     {
         using (Session s = new Session())
         {
-            SignIn(s, "rider1");
+            s.SignIn("rider1");
             s.Press(eBikeButton.L_DOWN);
             Assert.Contains(Main.m_instance.GetComponentsInChildren<AudioSource>(true), a => a.clip != null && a.clip.name == "sound07" && a.isPlaying);
         }

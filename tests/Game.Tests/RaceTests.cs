@@ -5,32 +5,13 @@ using Xunit;
 
 public class RaceTests
 {
-    static void ToLobby(Session s, string name, eBikeButton mode = eBikeButton.NONE)
+    static void ToLobby(Session s, string name)
     {
-        s.Start().Until(() => LoginAPI.Waiting != null, what: "the platform sign-in");
-        s.Frames(10);
-        LoginAPI.TypeText("key-" + name);
-        Wait<GUILogin>(s);
+        s.ToMenu(name);
         s.Press(eBikeButton.R_RIGHT);
-        Wait<GUICreateChar>(s);
+        s.WaitScreen<GUIGameReadMe>();
         s.Press(eBikeButton.R_RIGHT);
-        TouchScreenKeyboard.TypeText(name);
-        s.Frames(2);
-        s.Press(eBikeButton.L_DOWN);
-        s.Press(eBikeButton.R_RIGHT);
-        Wait<GUIMenu>(s);
-        if (mode != eBikeButton.NONE) { s.Press(mode); s.Frames(10); }
-        s.Press(eBikeButton.R_RIGHT);
-        Wait<GUIGameReadMe>(s);
-        s.Press(eBikeButton.R_RIGHT);
-        Wait<GUIMatch>(s);
-    }
-
-    static T Wait<T>(Session s) where T : GUIBase
-    {
-        s.Until(() => Session.Screen<T>() != null && Session.Screen<T>().enabled && Session.Screen<T>().m_rWindow.x == 0, what: typeof(T).Name);
-        s.Frames(2);
-        return Session.Screen<T>();
+        s.WaitScreen<GUIMatch>();
     }
 
     [Fact]
@@ -43,7 +24,7 @@ public class RaceTests
             s.Until(() => Session.Screen<GUIGameHud>() != null, what: "the race HUD");
             dorlatro.bike.unity.BikeAPI.SpeedValue = 600;
             s.Until(() => Session.Screen<GUIResult>() != null, 300, "the result, at the server's end time");
-            Wait<GUIResult>(s);
+            s.WaitScreen<GUIResult>();
             Main.GetResult(out int[] scores, out MsgBase.Long6[] ids);
             Assert.Equal(new MsgBase.Long6[] { Main.GetMainPlayerID(), GameServer.FakeID, 0, 0 }, ids);
             Assert.True(scores[0] > 0);
@@ -53,7 +34,7 @@ public class RaceTests
             Assert.True(Session.Shows("New record"));
 
             s.Press(eBikeButton.R_RIGHT);
-            Wait<GUIMenu>(s);
+            s.WaitScreen<GUIMenu>();
             Assert.Equal("Login", Application.loadedLevelName);
         }
     }
@@ -64,23 +45,17 @@ public class RaceTests
     {
         s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
         s.Frames(10);
-        Feed(s, new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
+        s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
         Main.SetGameType(type);
-        Feed(s, new NetProtocol.G2C_PlyEnterFake { uiPlayerID = GameServer.FakeID, szName = "Rival" });
-        Feed(s, new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
-        Feed(s, new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1031 });
+        s.Feed(new NetProtocol.G2C_PlyEnterFake { uiPlayerID = GameServer.FakeID, szName = "Rival" });
+        s.Feed(new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
+        s.Feed(new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1031 });
         RopeController rope = Scene.RopeMap();
         rope.enabled = true;
         s.Until(() => Rider().enabled && Rider().bIsGo, what: "the start");
         return rope;
     }
 
-    static void Feed(Session s, MsgBase msg)
-    {
-        Main.SetFakeMsg(msg);
-        s.Frames(1);
-        Main.GetNetMsg();
-    }
 
     static RopePlayer Rider() { return GameObject.Find("MainPlayer").GetComponent<RopePlayer>(); }
     static RopePlayer Rival() { return GameObject.Find("Player0").GetComponent<RopePlayer>(); }
@@ -191,11 +166,11 @@ public class SeaRaceTests
         {
             s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
             s.Frames(10);
-            Feed(s, new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
+            s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
             Main.SetGameType(eGameType.SEA_SPEED);
-            Feed(s, new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });
-            Feed(s, new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
-            Feed(s, new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1004 });
+            s.Feed(new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });
+            s.Feed(new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
+            s.Feed(new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1004 });
             SeaController sea = Scene.SeaMap();
             sea.enabled = true;
             SeaPlayer swimmer = GameObject.Find("MainPlayer").GetComponent<SeaPlayer>();
@@ -211,10 +186,4 @@ public class SeaRaceTests
         }
     }
 
-    static void Feed(Session s, MsgBase msg)
-    {
-        Main.SetFakeMsg(msg);
-        s.Frames(1);
-        Main.GetNetMsg();
-    }
 }

@@ -98,20 +98,19 @@ public class RulesTests
     [Fact]
     public void LoadingIndicatorCountsRequestsAndNeverGoesBelowZero()
     {
-        using (Session s = new Session())
-        {
-            s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
-            s.Frames(10);
-            System.Func<bool> shown = () => { s.Frames(1); return Session.Shows("loading_ro_a_2"); };
-            for (int i = 0; i < 5; i++) GUIManager.EnableLoading(false);
-            Assert.False(shown());
-            GUIManager.EnableLoading(true);
-            GUIManager.EnableLoading(true);
-            GUIManager.EnableLoading(false);
-            Assert.True(shown());
-            GUIManager.EnableLoading(false);
-            Assert.False(shown());
-        }
+        Host.Reset();
+        GUIManager manager = new GameObject("gui").AddComponent<GUIManager>();
+        manager.StartCoroutine(manager.Init());
+        GUILoading loading = manager.GetComponent<GUILoading>();
+        for (int i = 0; i < 5; i++) GUIManager.EnableLoading(false);
+        Assert.False(loading.enabled);
+        GUIManager.EnableLoading(true);
+        GUIManager.EnableLoading(true);
+        GUIManager.EnableLoading(false);
+        Assert.True(loading.enabled);
+        GUIManager.EnableLoading(false);
+        Assert.False(loading.enabled);
+        Host.Reset();
     }
 
     [Fact]

@@ -69,6 +69,57 @@ public sealed class Session : IDisposable
 
     public static bool Shows(string text) { return GUI.Drawn.Any(d => d.Text == text); }
 
+    static bool Current<T>() where T : GUIBase
+    {
+        T screen = Screen<T>();
+        return screen != null && screen.enabled;
+    }
+
+    /// <summary>Waits until the screen has slid in: only then does it take bike input.</summary>
+    public T WaitScreen<T>() where T : GUIBase
+    {
+        Until(() => Current<T>() && Screen<T>().m_rWindow.x == 0, what: typeof(T).Name);
+        Frames(2);
+        return Screen<T>();
+    }
+
+    /// <summary>Starts and signs in on the platform with the key.</summary>
+    public void SignIn(string key)
+    {
+        Start().Until(() => dorlatro.login.unity.LoginAPI.Waiting != null, what: "the platform sign-in");
+        Frames(10);
+        dorlatro.login.unity.LoginAPI.TypeText(key);
+        WaitScreen<GUILogin>();
+    }
+
+    /// <summary>Types the name on the character screen and confirms it with the bike buttons.</summary>
+    public void CreateChar(string name)
+    {
+        WaitScreen<GUICreateChar>();
+        Press(eBikeButton.R_RIGHT);
+        Assert.True(TouchScreenKeyboard.TypeText(name));
+        Frames(2);
+        Press(eBikeButton.L_DOWN);
+        Press(eBikeButton.R_RIGHT);
+    }
+
+    /// <summary>A new rider named name, on the menu.</summary>
+    public void ToMenu(string name)
+    {
+        SignIn("key-" + name);
+        Press(eBikeButton.R_RIGHT);
+        CreateChar(name);
+        WaitScreen<GUIMenu>();
+    }
+
+    /// <summary>A message handed to Main as if it had arrived, and taken.</summary>
+    public void Feed(MsgBase msg)
+    {
+        Main.SetFakeMsg(msg);
+        Frames(1);
+        Main.GetNetMsg();
+    }
+
     public static T Screen<T>() where T : GUIBase { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     /// <summary>Presses and releases a bike button, as the player's button command does.</summary>

@@ -1,9 +1,0 @@
-// Stand-in for the bike platform's system API (dorlatros.api.DorlaTrosAPI): the system is ready at once
-// (event 1).
-namespace dorlatros.api
-{
-    public class DorlaTrosAPI
-    {
-        public static int GetEvent() { return 1; }
-    }
-}
