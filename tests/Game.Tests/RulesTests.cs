@@ -102,7 +102,8 @@ public class RulesTests
         GUIManager manager = new GameObject("gui").AddComponent<GUIManager>();
         manager.StartCoroutine(manager.Init());
         GUILoading loading = manager.GetComponent<GUILoading>();
-        for (int i = 0; i < 5; i++) GUIManager.EnableLoading(false);
+        // The count is the game's static: whatever earlier screens left is taken back first.
+        for (int i = 0; i < 100; i++) GUIManager.EnableLoading(false);
         Assert.False(loading.enabled);
         GUIManager.EnableLoading(true);
         GUIManager.EnableLoading(true);
