@@ -124,12 +124,10 @@ namespace UnityEngine
         public static IntPtr NewObject(IntPtr clazz, IntPtr methodID, jvalue[] args) { return NewRef(Invoke(IntPtr.Zero, methodID, args)); }
         public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { Invoke(obj, methodID, args); }
         public static int CallIntMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return Convert.ToInt32(Invoke(obj, methodID, args)); }
-        public static bool CallBooleanMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return (bool)Invoke(obj, methodID, args); }
         public static string CallStringMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return (string)Invoke(obj, methodID, args); }
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return NewRef(Invoke(obj, methodID, args)); }
         public static void CallStaticVoidMethod(IntPtr clazz, IntPtr methodID, jvalue[] args) { Invoke(clazz, methodID, args); }
         public static bool CallStaticBooleanMethod(IntPtr clazz, IntPtr methodID, jvalue[] args) { return methodID != IntPtr.Zero && (bool)Invoke(clazz, methodID, args); }
-        public static int CallStaticIntMethod(IntPtr clazz, IntPtr methodID, jvalue[] args) { return Convert.ToInt32(Invoke(clazz, methodID, args)); }
     }
 
     /// <summary>A Java class reached by its dotted name, with its static methods called by name.</summary>

@@ -9,27 +9,18 @@ namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public class GUIStyleState { public Texture2D background; public Color textColor = Color.black; }
 
     public class GUIStyle
     {
         public string name = string.Empty;
         public TextAnchor alignment;
         public int fontSize;
-        public FontStyle fontStyle;
-        public bool wordWrap;
-        public GUIStyleState normal = new GUIStyleState();
-        public GUIStyleState active = new GUIStyleState();
-        public GUIStyleState hover = new GUIStyleState();
         public GUIStyle() { }
         public GUIStyle(GUIStyle other)
         {
             if (other == null) return;
-            name = other.name; alignment = other.alignment; fontSize = other.fontSize; fontStyle = other.fontStyle; wordWrap = other.wordWrap;
+            name = other.name; alignment = other.alignment; fontSize = other.fontSize;
         }
-        public static GUIStyle none { get { return new GUIStyle(); } }
     }
 
     public class GUISkin : Object
@@ -50,13 +41,6 @@ namespace UnityEngine
         public GUIStyle box { get { return GetStyle("box"); } }
     }
 
-    public class GUIContent
-    {
-        public string text; public Texture image;
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(Texture image) { this.image = image; }
-    }
-
     /// <summary>One thing drawn in the last OnGUI pass.</summary>
     public struct GUIDrawn
     {
@@ -74,12 +58,9 @@ namespace UnityEngine
         static List<GUIDrawn> s_lastPass = new List<GUIDrawn>();
         static Vector2? s_click;
         static bool s_clickUsed;
-        static string s_focus;
         static GUISkin s_skin = new GUISkin();
 
         public static Color color = Color.white;
-        public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
         public static int depth;
         public static bool enabled = true;
         public static Matrix4x4 matrix = Matrix4x4.identity;
@@ -128,13 +109,11 @@ namespace UnityEngine
         public static void DrawTexture(Rect r, Texture tex) { if (tex != null) Record("Texture", tex.name, r); }
         public static void DrawTexture(Rect r, Texture tex, ScaleMode mode) { DrawTexture(r, tex); }
         public static void DrawTexture(Rect r, Texture tex, ScaleMode mode, bool alphaBlend) { DrawTexture(r, tex); }
-        public static void DrawTextureWithTexCoords(Rect r, Texture tex, Rect coords) { DrawTexture(r, tex); }
         public static float HorizontalSlider(Rect r, float value, float left, float right)
         {
             Record("Slider", value + " / " + right, r);
             return value;
         }
-        public static string TextField(Rect r, string text) { Record("Field", text, r); return text; }
 
         public static void BeginGroup(Rect r)
         {
@@ -151,8 +130,7 @@ namespace UnityEngine
         public static void EndScrollView() { EndGroup(); }
 
         public static void SetNextControlName(string name) { }
-        public static void FocusControl(string name) { s_focus = name; }
-        public static string GetNameOfFocusedControl() { return s_focus ?? string.Empty; }
+        public static void FocusControl(string name) { }
 
         public delegate void WindowFunction(int id);
     }

@@ -107,16 +107,6 @@ namespace UnityEngine
             return r.handle;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
-        {
-            foreach (Routine r in s_routines.Where(r => r.owner == (object)owner).ToList())
-            {
-                bool match = which == null || ReferenceEquals(which, r.root)
-                    || (which is string s && r.root.GetType().Name.Contains("<" + s + ">"));
-                if (match) Finish(r);
-            }
-        }
-
         static void Finish(Routine r)
         {
             r.handle.m_bDone = true;
@@ -163,10 +153,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Any(i => i.owner == (object)owner && i.method == method);
         }
 
         // ---------------------------------------------------------------- destroy
@@ -229,7 +215,7 @@ namespace UnityEngine
             foreach (Routine r in s_routines.ToList())
             {
                 if (!s_routines.Contains(r)) continue;
-                if (r.frame == FrameCount || r.wait is WaitForEndOfFrame || Waiting(r)) continue;
+                if (r.frame == FrameCount || Waiting(r)) continue;
                 Step(r);
             }
             foreach (MonoBehaviour b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "LateUpdate");
@@ -238,26 +224,12 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) if (b.isActiveAndEnabled) Call(b, "OnGUI");
             GUI.EndPass();
 
-            foreach (Routine r in s_routines.Where(r => r.wait is WaitForEndOfFrame).ToList()) Step(r);
-
             foreach (var d in s_destroyQueue.Where(d => d.Value <= Time.time).ToList())
             {
                 s_destroyQueue.Remove(d);
                 DestroyNow(d.Key);
             }
             Input.EndFrame();
-        }
-
-        /// <summary>Runs frames until the condition holds or the time (in game seconds) runs out.</summary>
-        public static bool RunUntil(Func<bool> condition, float seconds)
-        {
-            float end = Time.time + seconds;
-            while (!condition())
-            {
-                if (Time.time >= end) return false;
-                Frame();
-            }
-            return true;
         }
 
         /// <summary>Called with a level's name when it has been loaded: scenes are not here, so whoever

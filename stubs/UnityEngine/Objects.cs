@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Host.Destroy(obj); }
         public static void Destroy(Object obj, float t) { Host.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -136,11 +135,6 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.m_components.Where(c => !c.m_bDestroyed).OfType<T>()).ToArray();
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component c in m_components.ToList()) Host.Call(c, methodName, value);
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -205,7 +199,6 @@ namespace UnityEngine
         public Component GetComponent(string className) { return m_go.GetComponent(className); }
         public T GetComponentInChildren<T>() where T : class { return m_go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return m_go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { m_go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -245,17 +238,12 @@ namespace UnityEngine
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
             return StartCoroutine((IEnumerator)r);
         }
-        public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName); }
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Host.Schedule(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Schedule(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Host.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -275,9 +263,7 @@ namespace UnityEngine
             if (p != null) p.m_children.Add(this);
             if (worldPositionStays) position = world;
         }
-        public Transform root { get { return m_parent == null ? this : m_parent.root; } }
         public int childCount { get { return m_children.Count; } }
-        public Transform GetChild(int i) { return m_children[i]; }
         public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
 
         public Vector3 position
@@ -303,8 +289,6 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public void Translate(Vector3 v) { localPosition += localRotation * v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void LookAt(Transform target) { LookAt(target.position); }
@@ -322,7 +306,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {
@@ -342,16 +325,12 @@ namespace UnityEngine
         internal float m_fSeconds;
         public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1 : 0; } }
-        public bool allowSceneActivation = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

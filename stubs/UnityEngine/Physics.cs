@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         public override Bounds bounds { get { return new Bounds(transform.position + center, Vector3.Scale(size, transform.lossyScale)); } }
     }
-    public class SphereCollider : Collider { public float radius = 0.5f; }
 
     [System.Flags]
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
@@ -34,11 +33,7 @@ namespace UnityEngine
     {
         public RigidbodyConstraints constraints;
         public void WakeUp() { }
-        public Vector3 velocity;
-        public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1;
-        public void AddForce(Vector3 f) { velocity += f / mass; }
     }
 
     public struct ContactPoint { public Vector3 point, normal; public Collider thisCollider, otherCollider; }

@@ -13,9 +13,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float timeScale = 1;
-        public static float realtimeSinceStartup { get { return time; } }
-        public static int frameCount { get { return Host.FrameCount; } }
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -36,7 +33,6 @@ namespace UnityEngine
         /// <summary>The key counts as pressed down during the next frame.</summary>
         public static void PressKey(KeyCode key) { s_down.Add(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
         internal static void EndFrame() { s_down.Clear(); }
     }
 
@@ -65,13 +61,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
-
     public static class Application
     {
         public static string loadedLevelName { get; internal set; } = string.Empty;
         public static bool isLoadingLevel { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         static string s_persistent;
         /// <summary>A folder the player can write; GAME_PERSISTENT_PATH chooses it.</summary>
@@ -119,7 +112,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = value; }
         public static string GetString(string key) { return GetString(key, string.Empty); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value)));
@@ -129,7 +121,6 @@ namespace UnityEngine
     /// <summary>Logs go to standard error, so that the screen printout on standard output stays readable.</summary>
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
@@ -166,12 +157,10 @@ namespace UnityEngine
                 case ".prefab": return GameObject.Prefab(name);
                 case ".guiskin":
                     return new GUISkin(System.Text.Encoding.UTF8.GetString(bytes).Split('\n').Select(s => s.Trim()).Where(s => s.Length > 0)) { name = name };
-                default: return new TextAsset { name = name, text = System.Text.Encoding.UTF8.GetString(bytes) };
+                default: return null;
             }
         }
     }
-
-    public class TextAsset : Object { public string text; }
 
     /// <summary>A bundle file names its main asset: first line the kind (AudioClip, Texture2D), second its name.</summary>
     public class AssetBundle : Object
@@ -235,7 +224,6 @@ namespace UnityEngine
         public float progress { get { return isDone ? 1 : 0; } }
         public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-        public Texture2D texture { get { return new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(url) }; } }
         public AssetBundle assetBundle
         {
             get
