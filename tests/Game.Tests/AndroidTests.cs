@@ -5,17 +5,12 @@ using Xunit;
 
 public class AndroidTests
 {
-    static void SignInScreen(Session s)
-    {
-        s.Start().Until(() => LoginAPI.Waiting != null, what: "the platform sign-in");
-    }
-
     [Fact]
     public void BikeStartUpReachesStatusOkWithNoResistanceAndFollowsPauseAndExit()
     {
         using (Session s = new Session())
         {
-            SignInScreen(s);
+            s.ToSignIn();
             Assert.Equal((int)BikeSensorSystem2.eBikeStatus.STATUS_OK, Main.g_pkMyBikeSystem.GetStatus());
             Assert.Equal(0, BikeAPI.MagnetResist);
             Assert.True(BikeAPI.SoftwareControl);
@@ -34,7 +29,7 @@ public class AndroidTests
     {
         using (Session s = new Session())
         {
-            SignInScreen(s);
+            s.ToSignIn();
             BikeAPI.SpeedValue = 450;
             BikeAPI.TurnValue = 196;
             s.Frames(2);
@@ -54,7 +49,7 @@ public class AndroidTests
     {
         using (Session s = new Session())
         {
-            SignInScreen(s);
+            s.ToSignIn();
             s.Frames(10);
             BikeAPI.PressButton(Main.g_bikeInput.getEBikeButtonValue(eBikeButton.R_DOWN));
             s.Frames(3);
@@ -69,7 +64,7 @@ public class AndroidTests
     {
         using (Session s = new Session())
         {
-            SignInScreen(s);
+            s.ToSignIn();
             LoginAPI.TypeText("rider1");
             s.Until(() => Session.Screen<GUILogin>() != null && Session.Screen<GUILogin>().enabled, what: "LOGIN");
             Assert.Equal("rider1", Main.m_kNetBase.GetAuthKey());
@@ -81,7 +76,7 @@ public class AndroidTests
     {
         using (Session s = new Session())
         {
-            SignInScreen(s);
+            s.ToSignIn();
             LoginAPI.TypeText("");
             s.Until(() => LoginAPI.Waiting != null, what: "the sign-in again");
             Assert.Null(Session.Screen<GUILogin>());

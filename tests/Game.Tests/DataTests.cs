@@ -15,7 +15,7 @@ public class DataTests
     {
         using (Session s = new Session())
         {
-            s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
+            s.ToSignIn();
             s.Frames(5);
 
             Assert.Equal("Rope Climb", MapDataManager.GetGameTypeName(eGameType.ROPE_DISTANCE));

@@ -12,7 +12,7 @@ public class FlowTests
     {
         using (Session s = new Session(webPort: 15890))
         {
-            s.Start().Until(() => LoginAPI.Waiting != null, what: "the platform sign-in");
+            s.ToSignIn();
             s.Until(() => UnityEngine.Object.FindObjectOfType<AudioSource>() != null
                 && Main.m_instance.GetComponentsInChildren<AudioSource>(true).Any(a => a.isPlaying && a.clip.name == "music_main"), what: "MUSIC_MAIN");
             Assert.True(Main.g_pkMusicPlayer.IsInitSucceed());
@@ -151,11 +151,7 @@ public class FlowTests
         using (Session s = new Session())
         {
             Scene.BuildMatchAndMaps();
-            s.ToMenu("Alice");
-            s.Press(eBikeButton.R_RIGHT);
-            s.WaitScreen<GUIGameReadMe>();
-            s.Press(eBikeButton.R_RIGHT);
-            s.WaitScreen<GUIMatch>();
+            s.ToLobby("Alice");
             s.Until(() => Main.IsFakeClient(), what: "the simulated rival");
             s.Until(() => Session.Shows("Rival"), what: "the rival's card");
             s.Until(() => Main.IsGetStart(), what: "G2C_StartGame");
@@ -170,11 +166,7 @@ public class FlowTests
         {
             Scene.BuildMatchAndMaps();
             s.Server.MatchWait = 60;
-            s.ToMenu("Alice");
-            s.Press(eBikeButton.R_RIGHT);
-            s.WaitScreen<GUIGameReadMe>();
-            s.Press(eBikeButton.R_RIGHT);
-            s.WaitScreen<GUIMatch>();
+            s.ToLobby("Alice");
 
             using (RawRider bob = new RawRider(s.Server.Port, "key-bob", "Bob"))
             {

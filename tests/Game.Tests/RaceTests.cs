@@ -5,22 +5,13 @@ using Xunit;
 
 public class RaceTests
 {
-    static void ToLobby(Session s, string name)
-    {
-        s.ToMenu(name);
-        s.Press(eBikeButton.R_RIGHT);
-        s.WaitScreen<GUIGameReadMe>();
-        s.Press(eBikeButton.R_RIGHT);
-        s.WaitScreen<GUIMatch>();
-    }
-
     [Fact]
     public void RopeClimbAgainstTheRivalRunsFromStartToTheResultScreen()
     {
         using (Session s = new Session())
         {
             Scene.BuildMatchAndRopeMap();
-            ToLobby(s, "Alice");
+            s.ToLobby("Alice");
             s.Until(() => Session.Screen<GUIGameHud>() != null, what: "the race HUD");
             dorlatro.bike.unity.BikeAPI.SpeedValue = 600;
             s.Until(() => Session.Screen<GUIResult>() != null, 300, "the result, at the server's end time");
@@ -43,8 +34,7 @@ public class RaceTests
     /// lobby's messages start it.</summary>
     static RopeController RopeRace(Session s, eGameType type)
     {
-        s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
-        s.Frames(10);
+        s.ToSignIn();
         s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
         Main.SetGameType(type);
         s.Feed(new NetProtocol.G2C_PlyEnterFake { uiPlayerID = GameServer.FakeID, szName = "Rival" });
@@ -164,8 +154,7 @@ public class SeaRaceTests
     {
         using (Session s = new Session())
         {
-            s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
-            s.Frames(10);
+            s.ToSignIn();
             s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
             Main.SetGameType(eGameType.SEA_SPEED);
             s.Feed(new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });

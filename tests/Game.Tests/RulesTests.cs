@@ -28,7 +28,7 @@ public class RulesTests
     {
         using (Session s = new Session())
         {
-        s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
+        s.ToSignIn();
         Panel panel = new GameObject("panel").AddComponent<Panel>();
         panel.Add("c", 10, 50);
         panel.Add("b", 30, 20);
@@ -119,8 +119,7 @@ public class RulesTests
     {
         using (Session s = new Session())
         {
-            s.Start().Until(() => Session.Screen<GUIdorlaTroLogin>() != null, what: "start-up");
-            s.Frames(10);
+            s.ToSignIn();
             GUIdorlaTroLogin first = Session.Screen<GUIdorlaTroLogin>();
             GUIManager.EnableGUI(eGUIName.DORLATRO_LOGIN);
             s.Frames(10);

@@ -83,11 +83,18 @@ public sealed class Session : IDisposable
         return Screen<T>();
     }
 
-    /// <summary>Starts and signs in on the platform with the key.</summary>
-    public void SignIn(string key)
+    /// <summary>Starts and runs until the platform sign-in waits for a name.</summary>
+    public Session ToSignIn()
     {
         Start().Until(() => dorlatro.login.unity.LoginAPI.Waiting != null, what: "the platform sign-in");
         Frames(10);
+        return this;
+    }
+
+    /// <summary>Starts and signs in on the platform with the key.</summary>
+    public void SignIn(string key)
+    {
+        ToSignIn();
         dorlatro.login.unity.LoginAPI.TypeText(key);
         WaitScreen<GUILogin>();
     }
@@ -110,6 +117,16 @@ public sealed class Session : IDisposable
         Press(eBikeButton.R_RIGHT);
         CreateChar(name);
         WaitScreen<GUIMenu>();
+    }
+
+    /// <summary>A new rider named name, from the menu's first tile and its notes into the match lobby.</summary>
+    public void ToLobby(string name)
+    {
+        ToMenu(name);
+        Press(eBikeButton.R_RIGHT);
+        WaitScreen<GUIGameReadMe>();
+        Press(eBikeButton.R_RIGHT);
+        WaitScreen<GUIMatch>();
     }
 
     /// <summary>A message handed to Main as if it had arrived, and taken.</summary>
