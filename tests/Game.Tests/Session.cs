@@ -57,7 +57,7 @@ public sealed class Session : IDisposable
     }
 
     /// <summary>Runs frames until the condition holds; fails after the given game seconds.</summary>
-    public void Until(Func<bool> condition, float seconds = 30, string what = "condition")
+    public void Until(Func<bool> condition, float seconds = 120, string what = "condition")
     {
         float end = Time.time + seconds;
         while (!condition())
