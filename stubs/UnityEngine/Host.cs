@@ -55,12 +55,12 @@ namespace UnityEngine
             }
         }
 
-        internal static MethodInfo FindMethod(Type type, string name, int args = -1)
+        internal static MethodInfo FindMethod(Type type, string name)
         {
             for (Type t = type; t != null; t = t.BaseType)
             {
                 MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && (args < 0 || x.GetParameters().Length == args));
+                    .FirstOrDefault(x => x.Name == name);
                 if (m != null) return m;
             }
             return null;

@@ -31,9 +31,11 @@ public class NetworkTests
 
 public class NetBaseTests
 {
-    static NetBase Connected(System.Net.Sockets.TcpListener listener, out System.Net.Sockets.Socket peer)
+    static NetBase Connected(out System.Net.Sockets.TcpListener listener, out System.Net.Sockets.Socket peer)
     {
         UnityEngine.Host.Reset();
+        listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
         System.Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port);
         NetBase net = new UnityEngine.GameObject("net").AddComponent<NetBase>();
         net.Connect(Main.LALA_MAIN_SERVICE, Main.LALA_GAME_SERVICE);
@@ -55,11 +57,9 @@ public class NetBaseTests
     [Fact]
     public void SentMessageArrivesFramedForTheGameServiceWithEveryField()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
+        NetBase net = Connected(out var listener, out var peer);
         try
         {
-            NetBase net = Connected(listener, out var peer);
             net.AddService(Main.LALA_GAME_SERVICE);
             NetProtocol.G2C_CharPosi msg = new NetProtocol.G2C_CharPosi { iX = -5, btRope = 2, uiID = 0x0102030405L };
             net.SendGameMessage(msg);
@@ -83,18 +83,12 @@ public class NetBaseTests
     [Fact]
     public void ReceivedFrameComesOutAsTheRegisteredInstanceOnlyWhileResolving()
     {
-        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        listener.Start();
+        NetBase net = Connected(out var listener, out var peer);
         try
         {
-            NetBase net = Connected(listener, out var peer);
             NetBase.RegisterClientMessage(NetProtocol.kG2C_PlyEnter);
-            ByteArray payload = new ByteArray();
-            new NetProtocol.G2C_PlyEnter { uiTotalPlay = 7, uiWinPlay = 3, usHighScore = 1234, uiPlayerID = 42, szName = "Bob" }.Write(payload);
-            ByteArray frame = new CService(Main.LALA_MAIN_SERVICE).addPacket(payload);
-            ByteArray data = ByteArray.writeInt(frame.Count, 3);
-            data.writeBytes(frame);
-            peer.Send(data.ToArray());
+            peer.Send(RawRider.Frame(new CService(Main.LALA_MAIN_SERVICE),
+                new NetProtocol.G2C_PlyEnter { uiTotalPlay = 7, uiWinPlay = 3, usHighScore = 1234, uiPlayerID = 42, szName = "Bob" }));
 
             net.EnableResolvePacket(false);
             for (int i = 0; i < 20; i++) { UnityEngine.Host.Frame(); System.Threading.Thread.Sleep(5); }

@@ -17,12 +17,19 @@ public sealed class RawRider : IDisposable
 
     public void Send(MsgBase msg)
     {
+        byte[] data = Frame(m_service, msg);
+        m_tcp.GetStream().Write(data, 0, data.Length);
+    }
+
+    /// <summary>The message as the wire carries it: its CService packet behind a 3-byte length.</summary>
+    public static byte[] Frame(CService service, MsgBase msg)
+    {
         ByteArray payload = new ByteArray();
         msg.Write(payload);
-        ByteArray frame = m_service.addPacket(payload);
+        ByteArray frame = service.addPacket(payload);
         ByteArray data = ByteArray.writeInt(frame.Count, 3);
         data.writeBytes(frame);
-        m_tcp.GetStream().Write(data.ToArray(), 0, data.Count);
+        return data.ToArray();
     }
 
     public void Dispose() { m_tcp.Close(); }
