@@ -26,8 +26,8 @@ public class BgRotate : MonoBehaviour
 
         if(null == prefab)
         {
-            // Start continues after this, so Instantiate still runs with a null prefab.
             enabled = false;
+            return;
         }
 
         arTrans = new Transform[iCount];

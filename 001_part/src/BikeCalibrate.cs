@@ -29,11 +29,11 @@ public class BikeCalibrate : GUIBase
     private int m_iMaxSteering = -9999;
     private int m_iMidSteering = -9999;
     /// <summary>
-    /// These brake limits are passed to BikeInput but never measured here, so BikeInput receives
-    /// the sentinels 9999 and -9999; the saved file uses 0 and 100 instead.
+    /// These brake limits are passed to BikeInput but never measured here; they are the 0 and 100
+    /// that the saved file holds.
     /// </summary>
-    private int m_iMinLeftBreak = 9999;
-    private int m_iMaxLeftBreak = -9999;
+    private int m_iMinLeftBreak = 0;
+    private int m_iMaxLeftBreak = 100;
 
     private EProcedure m_eProcedure;
 
@@ -200,8 +200,6 @@ public class BikeCalibrate : GUIBase
                     // > Set to BikeInput
                     Debug.Log(" ------- COMPLETE ------- ");
                     Main.g_bikeInput.SetStemCalibrateValue(m_iMinSteering, m_iMaxSteering, m_iMidSteering);
-                    // The brake limits are still the 9999 and -9999 sentinels here; BikeInput
-                    // raises the max to min + 1, giving 9999 and 10000.
                     Main.g_bikeInput.SetLBreakCalibrateValue(m_iMinLeftBreak, m_iMaxLeftBreak);
 
                     // Button codes are captured only on the first completion on this screen;

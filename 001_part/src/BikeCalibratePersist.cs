@@ -39,8 +39,8 @@ public class BikeCalibratePersist
                                 + m_iBtnRUpID + "\n" + m_iBtnRLeftID + "\n" + m_iBtnRRightID + "\n" + m_iBtnRDownID + "\n"
                                 + m_iMidSteering;
 
-        // A failed write is logged but not rethrown; Save then reads back whatever file already
-        // exists.
+        // A failed write is logged but not rethrown; the fields keep the new values and no older
+        // file is read back over them.
         try
         {
             Debug.Log("Write calibration data to file : " + szData);
@@ -50,11 +50,11 @@ public class BikeCalibratePersist
         catch (Exception e)
         {
             Debug.Log("Write calibration data failed, Exception: " + e.Message);
+            return;
         }
         Debug.Log("----------------- save ---------------");
         Debug.Log(szData);
-        // Reloads the file, so these fields match what is actually on disk; if the write failed,
-        // any older file wins.
+        // Reloads the file, so these fields match what is actually on disk.
         Load(szBikeID);
         
     }
@@ -79,10 +79,8 @@ public class BikeCalibratePersist
             Debug.Log("----------------- load ---------------");
             Debug.Log(szContent);
             string[] ariData  = szContent.Split('\n');
-            // The length check requires 12 entries, yet index 12 is read; a 12-line file throws at
-            // ariData[12], is logged and returns false, after the first twelve fields have already
-            // been overwritten.
-            if (ariData.Length >= 12)
+            // Thirteen entries are read, so a shorter file changes no field and returns false.
+            if (ariData.Length >= 13)
             {
                 m_iMinSteering = int.Parse(ariData[0]);
                 m_iMaxSteering = int.Parse(ariData[1]);
@@ -112,9 +110,8 @@ public class BikeCalibratePersist
 
     public string GetPersistFilePath(string szBikeID) 
     {
-        // There is no separator after persistentDataPath, so the file sits beside that folder with
-        // a name starting with "cali", e.g. ".../files" + "cali" + ID + ".dat".
-        string szPath = Application.persistentDataPath + "cali" + szBikeID + ".dat";
+        // The file sits inside persistentDataPath, e.g. ".../files/cali" + ID + ".dat".
+        string szPath = Path.Combine(Application.persistentDataPath, "cali" + szBikeID + ".dat");
         return szPath;
     }
 }

@@ -144,7 +144,7 @@ public class BikeInput : MonoBehaviour {
     private GUIStyle m_transStyle;
 
     private eBtnStyle[] m_eCurrentBtnStyles;
-    private int m_iDownButtonID;
+    private int m_iDownButtonID = -1;
 
     public int m_iCurrentWheelCount, m_iTotalWheelCount;
 
@@ -194,8 +194,7 @@ public class BikeInput : MonoBehaviour {
         {
             m_bButtonsDown[i] = false;
         }
-        // Eight button slots; drawButton indexes them as enum minus 5, while setButtonStyle uses
-        // enum minus 6.
+        // Eight button slots; drawButton and setButtonStyle index them as enum minus 5.
         m_eCurrentBtnStyles = new eBtnStyle[8];
         resetBtnStyleEnum();
 
@@ -449,9 +448,9 @@ public class BikeInput : MonoBehaviour {
         m_fMaxStemValue = iMaxStemValue;
         m_fCenterStemValue = iCenterStemValue;
         // Takes the shorter half so full lean is reachable on both sides; e.g. min 100, centre
-        // 146, max 230 gives min(46, 84) = 46. A centre outside min and max makes this zero or
-        // negative, and no guard covers it.
-        m_fStemRange = Mathf.Min(m_fCenterStemValue - m_fMinStemValue, m_fMaxStemValue - m_fCenterStemValue);
+        // 146, max 230 gives min(46, 84) = 46. A centre at or outside min or max gives at least 1,
+        // so the lean never divides by zero.
+        m_fStemRange = Mathf.Max(1, Mathf.Min(m_fCenterStemValue - m_fMinStemValue, m_fMaxStemValue - m_fCenterStemValue));
 
         // Only max is adjusted here, after the range has already been worked out.
         if (m_fMaxStemValue <= m_fMinStemValue)
@@ -500,8 +499,9 @@ public class BikeInput : MonoBehaviour {
             }
             if (m_listDeviceInfo != null && m_listDeviceInfo.Count > 0)
             {
-                // Scroll position is kept in vPosi between frames; the list content area is the
-                // same size as the view.
+                // Scroll position is kept in vPosi between frames; the content is as tall as the
+                // devices' rows, so a longer list scrolls.
+                m_rDeviceListInside.height = Mathf.Max(m_rDeviceList.height, m_listDeviceInfo.Count * m_rDeviceGrid.height);
                 vPosi = GUI.BeginScrollView(m_rDeviceList, vPosi, m_rDeviceListInside);
                 Rect r = m_rDeviceGrid;
                 for (int i = 0; i < m_listDeviceInfo.Count; ++i)
@@ -601,11 +601,10 @@ public class BikeInput : MonoBehaviour {
 
     public void setButtonStyle(eBikeButton eBtn, eBtnStyle eStyle) {
         
-        // Offset 6 differs from the 5 used by drawButton; only the upper bound is checked, so
-        // enums below 6 throw.
-        int iIndex = (int)eBtn - 6;
+        // The same slot as drawButton: screen slots begin at enum value 5.
+        int iIndex = (int)eBtn - 5;
 
-        if (iIndex < m_eCurrentBtnStyles.Length) {
+        if (iIndex >= 0 && iIndex < m_eCurrentBtnStyles.Length) {
             Debug.Log("~~~ set style " + eBtn + " " + eStyle);
             m_eCurrentBtnStyles[iIndex] = eStyle;
             return;

@@ -117,8 +117,9 @@ public class BikeSensorSystem2 : MonoBehaviour
 
         Debug.LogError("Start BikeSensor System: InitDevice");
         Debug.LogError("Start BikeSensor System: cancel Previous BikeAPI subscription first");
-        // On the first call m_pBikeAPI is still zero, so Stop runs on a null object.
-        StopAll();
+        // On the first call there is no object yet to stop.
+        if (m_pBikeAPI.Equals(IntPtr.Zero) == false)
+            StopAll();
         Debug.LogError("BikeAPI subscription cancelled, Ready to remove BikeAPI object");
 
         if (m_pBikeAPI.Equals(IntPtr.Zero) == false)
@@ -139,11 +140,13 @@ public class BikeSensorSystem2 : MonoBehaviour
         FindFunction();
         
         Debug.LogError("New BikeAPI");
-        m_pBikeAPI = AndroidJNI.NewObject(m_pClassID, m_pFuncConstructor, m_arkEmptyArg);
+        IntPtr pLocalBikeAPI = AndroidJNI.NewObject(m_pClassID, m_pFuncConstructor, m_arkEmptyArg);
         Debug.LogError("BikeAPI to Global Reference");
         // NewObject returns a local reference that dies when the JNI frame ends. A global
-        // reference keeps the object alive across frames until OnDestroy or the next InitDevice.
-        m_pBikeAPI = AndroidJNI.NewGlobalRef(m_pBikeAPI);
+        // reference keeps the object alive across frames until OnDestroy or the next InitDevice;
+        // the local one is deleted.
+        m_pBikeAPI = AndroidJNI.NewGlobalRef(pLocalBikeAPI);
+        AndroidJNI.DeleteLocalRef(pLocalBikeAPI);
         Debug.LogError("BikeAPI Created");
 
         IntPtr pStr = AndroidJNI.NewStringUTF(szCompanyName);
@@ -305,60 +308,50 @@ public class BikeSensorSystem2 : MonoBehaviour
             AndroidJNI.DeleteLocalRef(m_pClassID);
             m_pClassID = IntPtr.Zero;
         }
+        // Method IDs are not references: they are only forgotten, never deleted.
         if (m_pFuncConstructor.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncConstructor);
             m_pFuncConstructor = IntPtr.Zero;
         }
         if (m_pFuncStart.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStart);
             m_pFuncStart = IntPtr.Zero;
         }
         if (m_pFuncStop.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStop);
             m_pFuncStop = IntPtr.Zero;
         }
         if (m_pFuncGetTurnValue.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetTurnValue);
             m_pFuncGetTurnValue = IntPtr.Zero;
         }
         if (m_pFuncGetSpeedValue.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetSpeedValue);
             m_pFuncGetSpeedValue = IntPtr.Zero;
         }
         if (m_pFuncGetHWMagnetResistValue.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetHWMagnetResistValue);
             m_pFuncGetHWMagnetResistValue = IntPtr.Zero;
         }
         if (m_pFuncGetButtonEvent.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetButtonEvent);
             m_pFuncGetButtonEvent = IntPtr.Zero;
         }
         if (m_pFuncGetBikeID.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetBikeID);
             m_pFuncGetBikeID = IntPtr.Zero;
         }
         if (m_pFuncSetMagnetResist.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncSetMagnetResist);
             m_pFuncSetMagnetResist = IntPtr.Zero;
         }
         if (m_pFuncGetStatus.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetStatus);
             m_pFuncGetStatus = IntPtr.Zero;
         }
 
         if (m_pFuncSWControlMagnetResist.Equals(IntPtr.Zero) == false)
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncSWControlMagnetResist);
             m_pFuncSWControlMagnetResist = IntPtr.Zero;
         }
     }
@@ -405,6 +398,7 @@ public class BikeSensorSystem2 : MonoBehaviour
         {
             Debug.Log("GetIAccountPersist non-zero");
             m_pIAccountPersist = AndroidJNI.NewGlobalRef(pObj);
+            AndroidJNI.DeleteLocalRef(pObj);
         }
         else
         {

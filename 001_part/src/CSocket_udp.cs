@@ -106,9 +106,14 @@ public class CSocket_udp
         }
     }
 
+    // The receiving thread polls until the socket is closed.
     public void onSocketRev()
     {
-        receive();
+        while (m_socket != null)
+        {
+            receive();
+            Thread.Sleep(1);
+        }
     }
 
     private void addQueue(ArrayList ary)

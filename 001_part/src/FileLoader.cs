@@ -19,7 +19,7 @@ public class FileLoader
 
         try
         {
-            using (FileStream stream = new FileStream(szFilePath, FileMode.Open))
+            using (FileStream stream = new FileStream(szFilePath, FileMode.Open, FileAccess.Read))
             {
                 // Stream length is cast to int, so this assumes files under 2 GB.
                 int nBytesToRead = (int)stream.Length;

@@ -55,8 +55,8 @@ public class GUICooker : GUIBase
 		this.arState[5] = new CSpoonHardState();
 		this.arState[5].m_onChangeState = new CCookerState.OnChangeState(this.ChangeState);
 		this.arState[5].arTex = new Texture2D[2];
-		this.m_loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "lc05", new TextureLoader.SetIndexedTexture(this.SetSpoonHardTexture), 0);
-		this.m_loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "lc06", new TextureLoader.SetIndexedTexture(this.SetSpoonHardTexture), 1);
+		this.m_loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "lc07", new TextureLoader.SetIndexedTexture(this.SetSpoonHardTexture), 0);
+		this.m_loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "lc08", new TextureLoader.SetIndexedTexture(this.SetSpoonHardTexture), 1);
 		// Takes slot 1 of the monster's level-up callbacks, replacing whatever was there.
 		this.m_mon.m_arOnLevelUp[1] = new Monster.OnEvent(this.OnLevelUp);
 		yield break;
@@ -243,6 +243,7 @@ public class GUICooker : GUIBase
 	{
 		// Reloads the current monster; m_mon can change between games.
 		this.m_mon = Main.m_mainPlayer.GetCurrentMonster();
+		this.m_mon.m_arOnLevelUp[1] = new Monster.OnEvent(this.OnLevelUp);
 		this.m_bIsStart = bIsStart;
 		this.iCurrentState = 0;
 		this.arState[0].OnLevelUp(this.m_mon.GrowthState);

@@ -31,6 +31,12 @@ public class GUIData {
 		string[] aszValue = szLine.Replace("\r", string.Empty).Split();
 		int[] aiValue = new int[4];
 
+		// The optional fields default as in the other constructor.
+		eTextAnchor = TextAnchor.MiddleCenter;
+		szStyle = string.Empty;
+		szImage = string.Empty;
+		fFontRatio = 1;
+
 		// 예외 처리
 		if(5 <= aszValue.Length) {
 			szName = aszValue[0];

@@ -17,11 +17,10 @@ public class GUIFullScreenLoading : MonoBehaviour
 	
 	public void Update()
 	{
-		// fEndTime starts at 0 and rises one second per step, so after a pause the text steps once
-		// per frame until caught up.
+		// The text steps once a second from the time of the last step.
 		if(Time.time > fEndTime)
 		{
-			fEndTime += 1;
+			fEndTime = Time.time + 1;
 			iIndex++;
 			if(iIndex >= arszText.Length)
 				iIndex = 0;

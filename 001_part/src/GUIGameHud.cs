@@ -732,11 +732,9 @@ public class GUIGameHud : GUIBase
 		}
 		else
 		{
-			// Clears the shown texture slot so the same bonus image is not drawn again. A second
-			// GetGold or GetHeight at the same index then draws nothing, because the slot is
-			// empty.
-			if( m_arGetTex != null && m_iGetGoldIndex >= 0 )
-				m_arGetTex[m_iGetGoldIndex] = null;
+			// Lets go of the shown set so the bonus image is not drawn again; the textures stay for
+			// the next GetGold or GetHeight.
+			m_arGetTex = null;
 			CancelInvoke("GetGoldRepeat");
 			
 			m_eState = eState.NORMAL;
@@ -973,6 +971,11 @@ public class GUIGameHud : GUIBase
 		if( null != m_lExitComfirmBg )m_lExitComfirmBg.DestroyUtil();
 		if( null != m_lExitComfirm )m_lExitComfirm.DestroyUtil();
 		if( null != m_hint )m_hint.DestroyUtil();
+		if( null != m_lSelfPosi )m_lSelfPosi.DestroyUtil();
+		if( null != m_lOtherPosi )
+			foreach( GUIUtilLabel l in m_lOtherPosi ) l.DestroyUtil();
+		if( null != m_arOtherIcon )
+			foreach( CPlayerIcon icon in m_arOtherIcon ) icon.DestroyUtil();
 		if( null != m_arlCountDown )
 		{
 			for( int i=0 ; i<m_arlCountDown.Length ; i++ )

@@ -58,7 +58,7 @@ public class GUILogin : GUIBase {
         m_arPet[0] = new CPetHide(dData["pet1"], m_loader, 0, 0.3f, 0.3f);
         m_arPet[1] = new CPetHide(dData["pet2"], m_loader, 2, 0.6f, 0.4f);
         m_arPet[2] = new CPetHide(dData["pet3"], m_loader, 5, 0.5f, 0.3f);
-        oriText = m_btn.Text;
+        oriText = m_lStartText.Text;
         while (m_loader.m_bIsLoading) yield return false;
 
         m_textFieldName.Text = Main.LoadPersistString("account");
@@ -146,7 +146,7 @@ public class GUILogin : GUIBase {
     public void reset() {
         if (m_bIsConnecting) {
             m_bIsConnecting = false;
-            if (m_btn != null) m_btn.Text = oriText;
+            if (m_lStartText != null) m_lStartText.Text = oriText;
         }
     }
 
@@ -218,7 +218,7 @@ public class GUILogin : GUIBase {
             {
                 NetProtocol.kG2C_Login = msg as NetProtocol.G2C_Login;
                 if (NetProtocol.kG2C_Login != null) {
-                    if (m_btn != null) m_btn.Text = oriText;
+                    if (m_lStartText != null) m_lStartText.Text = oriText;
                     GUIManager.EnableGUI(eGUIName.MENU, null, null, false, true);
                 }
             }

@@ -101,6 +101,8 @@ public class GUIManager : MonoBehaviour
             m_guiCurrent.DestroyUI();
             Destroy(m_guiCurrent);
         }
+        // No screen is shown now, so the next EnableGUI of any screen builds it.
+        m_eGuiCurrent = eGUIName.NUM;
     }
 
     static public GUIBase GetGUI(string szGUI)
@@ -156,12 +158,9 @@ public class GUIManager : MonoBehaviour
             case eGUIName.INPUT_CORRECTION_KEYBOARD:
                 szName = "GUIInputCorrection";
                 break;
-            // BikeCalibrate is routed to the login screen, and m_eGuiCurrent is rewritten to
-            // match, so a later request for LOGIN is treated as already shown.
             case eGUIName.BikeCalibrate:
                 {
-                    m_eGuiCurrent = eGUIName.LOGIN;
-                    szName = "GUILogin";
+                    szName = "BikeCalibrate";
                 }
                 break;
             case eGUIName.GAME_HUD:
@@ -183,7 +182,10 @@ public class GUIManager : MonoBehaviour
         }
 
         // Bike input stays off on the incoming screen until Update finishes the slide.
-        m_guiNew.EnableBikeInput(false);
+        if (null != m_guiNew)
+        {
+            m_guiNew.EnableBikeInput(false);
+        }
         Debug.LogWarning("new " + szName + " " + m_guiNew);
         if (null != m_guiCurrent)
         {

@@ -348,6 +348,7 @@ public class GUIMatch : GUIBase {
 				op = null;
 			}
 			CancelInvoke ("LoadMap");
+			StopCoroutine ("LoadMap");
 			m_bIsLoadingScene = true;
 
 			Application.LoadLevelAsync ("Login");

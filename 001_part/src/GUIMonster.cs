@@ -849,7 +849,7 @@ public class GUIMonster : GUIBase
 		// cup.
 		m_rCupRect.width 	= rRatioCup.width * m_monster.NextLevelSize;	
 		m_rCupRect.height 	= rRatioCup.height * m_monster.NextLevelSize;
-		m_fCupOffset = (rRatioCup.height - m_rCupRect.height) * m_monster.NextLevelSize;
+		m_fCupOffset = rRatioCup.height - m_rCupRect.height;
 	
 		m_rCupRect.x 		= 0.5f*(Screen.width - m_rCupRect.width);
 		// Bottom-aligned, so the cup's lower edge stays fixed as NextLevelSize changes.
@@ -872,8 +872,8 @@ public class GUIMonster : GUIBase
 		
 		m_rStartChildReady.width = m_rLevelUpGrow.width * 1.1f;	
 		m_rStartChildReady.height = m_rLevelUpGrow.height * 0.5f;
-		m_rStartChildReady.x = m_rLevelUpGrow.x + (0.5f)*(m_rLevelUpGrow.width - m_rLevelUpGrow.width);		
-		m_rStartChildReady.y = m_rLevelUpGrow.y + (m_rLevelUpGrow.height - m_rLevelUpGrow.height);
+		m_rStartChildReady.x = m_rLevelUpGrow.x + (0.5f)*(m_rLevelUpGrow.width - m_rStartChildReady.width);		
+		m_rStartChildReady.y = m_rLevelUpGrow.y + (m_rLevelUpGrow.height - m_rStartChildReady.height);
 		
 		
 	}
@@ -972,9 +972,12 @@ public class GUIMonster : GUIBase
 		}
 	}
 	
+	/// <summary>
+	/// Draws from a copy, since a click pops its heart out of the queue.
+	/// </summary>
 	private void DrawBigHeart()
 	{
-		foreach(CBigHeart h in m_queueBigHeart)
+		foreach(CBigHeart h in m_queueBigHeart.ToArray())
 		{
 			h.Draw(m_texHeart);
 		}
@@ -1113,7 +1116,12 @@ public class GUIMonster : GUIBase
 	{
 		if(m_queueBigHeart.Count > 0)
 		{
-			CBigHeart bigHeart = m_queueBigHeart.Dequeue() as CBigHeart;
+			// The clicked heart is marked POP and leaves the queue; with none marked, the head does.
+			ArrayList hearts = new ArrayList(m_queueBigHeart);
+			CBigHeart bigHeart = hearts[0] as CBigHeart;
+			foreach(CBigHeart h in hearts) if(h.m_eState == CBigHeart.eState.POP) bigHeart = h;
+			hearts.Remove(bigHeart);
+			m_queueBigHeart = new Queue(hearts);
 			if(bigHeart != null)
 			{
 				AudioManager.Play(eAudioName.LEVEL_UP);
@@ -1261,6 +1269,7 @@ public class GUIMonster : GUIBase
 				// transparent style keeps only the texture visible.
 				if(GUI.Button(rRect, string.Empty, style))
 				{
+					m_eState = eState.POP;
 					if(onPop != null)
 					{
 						onPop();

@@ -162,6 +162,7 @@ public class GUINameCard2 : GUIBase
 		UnityEngine.Object.Destroy(m_loader);
 		m_loader = null;
 		
-		m_lNameCard.DestroyUtil();
+		foreach(GUIUtilLabel l in m_arlNameCard)
+			l.DestroyUtil();
 	}
 }

@@ -56,5 +56,7 @@ public class GUIPanUpper : GUIBase
 	{
 		Destroy(m_loader);
 		m_loader = null;
+		if(m_lPanUpper!=null)
+			m_lPanUpper.DestroyUtil();
 	}
 }

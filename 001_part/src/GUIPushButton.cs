@@ -57,5 +57,10 @@ public class GUIPushButton : GUIBase
 	
 	public override void DestroyUI()
 	{
+		Destroy(m_loader);
+		m_loader = null;
+		if(null != m_arlNote)
+			foreach(GUIUtilLabel l in m_arlNote)
+				l.DestroyUtil();
 	}
 }

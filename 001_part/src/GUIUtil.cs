@@ -130,8 +130,8 @@ public abstract class GUIUtil
 	{
 		if(m_fontTexture != null)
 			m_fontTexture.Destroy();
+		m_fontTexture = null;
 		
-		// Empty text destroys the old texture but keeps the reference, so it is not replaced.
 		if(m_szText.Length > 0)
 		{
 			m_fontTexture = new SysFontTexture_GUI(m_iFontSize, 

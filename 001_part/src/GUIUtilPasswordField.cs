@@ -31,12 +31,11 @@ public class GUIUtilPasswordField : GUIUtil
 	/// </summary>
 	public override void SetText()
 	{
-		// The destroyed texture is still referenced here, so Draw checks its Texture before
-		// drawing.
 		if(m_szText == null || m_szText.Length == 0)
 		{
 			if(m_fontTexture != null)
 				m_fontTexture.Destroy();
+			m_fontTexture = null;
 			return;
 		}
 		
@@ -75,7 +74,7 @@ public class GUIUtilPasswordField : GUIUtil
 				// current text.
 				if(m_keyboard != null && m_keyboard.active)
 					m_keyboard.active = false;
-				m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType);
+				m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType, false, false, true);
 			}	
 		}
 		else
@@ -85,7 +84,7 @@ public class GUIUtilPasswordField : GUIUtil
 				if(m_keyboard != null && m_keyboard.active)
 					m_keyboard.active = false;
 				
-				m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType);
+				m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType, false, false, true);
 			}
 		}
 		
@@ -111,7 +110,7 @@ public class GUIUtilPasswordField : GUIUtil
 			if(m_keyboard != null && m_keyboard.active)
 				m_keyboard.active = false;
 			
-			m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType);
+			m_keyboard = TouchScreenKeyboard.Open(m_szText, m_eTouchKeyboardType, false, false, true);
 		}
 	}
 	
@@ -134,8 +133,8 @@ public class GUIUtilPasswordField : GUIUtil
 	}
 	
 	/// <summary>
-	/// Hides the base Text: null is stored as is and an empty value does not re-render, so the old
-	/// asterisks can stay.
+	/// Hides the base Text: null is stored as is without re-rendering; an empty value clears the
+	/// asterisks.
 	/// </summary>
 	public string Text
 	{
@@ -147,7 +146,7 @@ public class GUIUtilPasswordField : GUIUtil
 		set
 		{
 			m_szText = value;
-			if(m_szText != null && string.Empty != m_szText)
+			if(m_szText != null)
 				SetText();
 		}
 	}

@@ -113,7 +113,7 @@ public class GUIUtilTextField : GUIUtil
 	}
 	
 	/// <summary>
-	/// Hides the base Text: setting null or empty stores it without re-rendering the caption.
+	/// Hides the base Text: setting null stores it without re-rendering the caption; empty clears it.
 	/// </summary>
 	public string Text
 	{
@@ -125,7 +125,7 @@ public class GUIUtilTextField : GUIUtil
 		set
 		{
 			m_szText = value;
-			if(m_szText != null && string.Empty != m_szText)
+			if(m_szText != null)
 				SetText();
 		}
 	}

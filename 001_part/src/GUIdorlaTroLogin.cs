@@ -29,16 +29,15 @@ public class GUIdorlaTroLogin : GUIBase
 		// 네트워크 패킷 연결 후 모 로스포츠 로그인 API호출 시작 (최초의 1회만 시작하도록 플래그 획인)
 		if( bIsConnect )
 		{
-			// Only an Android connect manager creates the API; otherwise it stays null and
-			// StartLogin below throws.
+			// Only an Android connect manager creates the API; otherwise it stays null and no
+			// login starts.
 			CreateLoginAPI();
 			m_bAPICreated = true;
-			if( m_kdorlaTroLoginAPI == null )
+			if( m_kdorlaTroLoginAPI != null )
 			{
 				Debug.Log( "call dorlaTro StartLogin from GUIdorlaTroLogin::OnEnable().....");
+				m_kdorlaTroLoginAPI.StartLogin();
 			}
-			
-			m_kdorlaTroLoginAPI.StartLogin();
 		}
 
 		yield break;
@@ -61,12 +60,11 @@ public class GUIdorlaTroLogin : GUIBase
 			{
 				CreateLoginAPI();
 				m_bAPICreated = true;
-				if( m_kdorlaTroLoginAPI == null )
+				if( m_kdorlaTroLoginAPI != null )
 				{
 					Debug.Log( "call dorlaTro StartLogin from GUIdorlaTroLogin::Update().....");
+					m_kdorlaTroLoginAPI.StartLogin();
 				}
-				
-				m_kdorlaTroLoginAPI.StartLogin();
 			}
 		}
 		else if( m_kdorlaTroLoginAPI != null )

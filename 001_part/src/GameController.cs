@@ -7,14 +7,13 @@ using System.Collections;
 /// </summary>
 public abstract class GameController : MonoBehaviour {
 
-	private static GameController m_instance = null;
+	protected static GameController m_instance = null;
 	protected float m_fCalories;
 
 	protected bool m_bIsSingleGame = false;
 
 	/// <summary>
-	/// Relies on m_instance being set; it is never assigned in this class, so a subclass must set
-	/// it before any LeaveGame call.
+	/// Leaves the running game: each subclass sets m_instance in its Awake.
 	/// </summary>
 	public static void LeaveGame() {	
 		// 发送卡路里

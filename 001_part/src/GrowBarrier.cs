@@ -63,12 +63,11 @@ public class GrowBarrier : MonoBehaviour {
     void OnEnable()
     {
 
-        // Negating flips the barrier to extend leftwards; this runs on every enable, so
-        // re-enabling a left barrier flips the sign back.
+        // Negative lengths make the barrier extend leftwards, on every enable alike.
         if (!bIsRight)
         {
-            m_fMaxLength = -m_fMaxLength;
-            m_fMinLength = -m_fMinLength;
+            m_fMaxLength = -Mathf.Abs(m_fMaxLength);
+            m_fMinLength = -Mathf.Abs(m_fMinLength);
         }
 
         if ( null == goGrow)

@@ -56,10 +56,13 @@ public class Language : MonoBehaviour
 		{
 			Debug.LogWarning("error = " + www.error);
 			Debug.Log(szWWWPath);
+			www.Dispose();
 			yield break;
 		}
 
 		string	szContext	= www.text;
+		// The download is released once its text is taken.
+		www.Dispose();
 		if (szContext == null || szContext.Length == 0)
 		{
 			yield break;
@@ -75,7 +78,8 @@ public class Language : MonoBehaviour
 		foreach (string szLine in szLines)
 		{
 			szSplit 	= szLine.Replace("\r", System.String.Empty).Split ('\t');
-			if (int.TryParse (szSplit[0], out iParse) == true)
+			// A line needs its id and its text; one without a tab is skipped.
+			if (szSplit.Length > 1 && int.TryParse (szSplit[0], out iParse) == true)
 			{
                 // When a key repeats, the first entry is kept and later ones are only logged.
                 if (m_dText.ContainsKey(iParse) == true)

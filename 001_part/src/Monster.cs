@@ -83,12 +83,11 @@ public class Monster
         m_fPercent = 1f - m_iHitLeft / m_fTotalCount;
 
         m_iLevel = 0;
-        // Picks the first threshold the percent already meets. Because the thresholds rise, any
-        // progress at or above 0.12 gives level 0 here; a fresh monster at 0% also stays at level
-        // 0.
+        // Picks the first level whose threshold the percent has not reached yet; e.g. 35% gives
+        // level 2, and a fresh monster at 0% stays at level 0.
         for (int i = 0; i < m_arfNextLevelPercent.Length; i++)
         {
-            if (m_fPercent >= m_arfNextLevelPercent[i])
+            if (m_fPercent < m_arfNextLevelPercent[i])
             {
                 m_iLevel = i;
                 break;
@@ -110,9 +109,8 @@ public class Monster
             m_fLevelPercentLength = m_arfNextLevelPercent[m_iLevel] - m_arfNextLevelPercent[m_iLevel - 1];
         }
 
-        // This subtracts a raw hit count, not a percent, from the threshold. Click recomputes size
-        // using the percent.
-        m_fSize = Mathf.Lerp(m_fTargetSize, m_fOriSize, (m_fNextLevelPercent - m_iHitLeft) / m_fLevelPercentLength);
+        // The same size as Click gives for this percent.
+        m_fSize = Mathf.Lerp(m_fTargetSize, m_fOriSize, (m_fNextLevelPercent - m_fPercent) / m_fLevelPercentLength);
     }
 
     /// <summary>

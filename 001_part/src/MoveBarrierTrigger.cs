@@ -101,18 +101,19 @@ public class MoveBarrierTrigger : TriggerStateController
         arfStateInterval[3] = fActiveTime;
         arfStateInterval[4] = fBackTime;
 
-        // Waiting time is counted back so the attack clip ends at fTime. If the clip is longer
-        // than the time left, the wait is set to start 0.1 seconds before fTime instead.
+        // Waiting time is counted back so the attack clip ends at fTime: the wait ends at fTime
+        // minus the clip. If the clip is longer than the time left, the wait ends 0.1 seconds
+        // before fTime instead.
         float fLeftTime = fTime - Time.time;
         if(null != anime)
         {
             fLeftTime -= anime[arszStateAnime[(int)eState.ACTIVE]].length;
+            anime.Play(arszStateAnime[(int)m_eState]);
         }
 
-        anime.Play(arszStateAnime[(int)m_eState]);
         if(fLeftTime > 0)
         {
-            m_fTime = fTime - fLeftTime;
+            m_fTime = Time.time + fLeftTime;
         }
         else
         {
@@ -131,8 +132,8 @@ public class MoveBarrierTrigger : TriggerStateController
     {
         if(m_eState == eState.ACTIVE)
         {
-            // The return lasts exactly as long as the "Back" clip.
-            m_fTime = Time.time + anime[arszStateAnime[(int)eState.BACK]].length;
+            // The return lasts exactly as long as the "Back" clip, or 0.1 seconds without one.
+            m_fTime = Time.time + (null != anime ? anime[arszStateAnime[(int)eState.BACK]].length : 0.1f);
             m_eState = eState.BACK;
 
             if(null != anime)
@@ -234,15 +235,16 @@ public class MoveBarrierTrigger : TriggerStateController
     private void CheckReadyTime()
     {
         // It dashes to the nearer end of its current direction at three times the walking speed,
-        // then goes straight to BACK.
+        // then attacks there for the ACTIVE interval.
         if(bRight)
         {
             posi.x -= m_fSpeed * Time.deltaTime* 3f;
 
             if(m_fB >= posi.x)
             {
-                anime.Play(arszStateAnime[(int)eState.READY]);
-                m_eState = eState.BACK;
+                if(null != anime) anime.Play(arszStateAnime[(int)eState.ACTIVE]);
+                m_fTime = Time.time + arfStateInterval[(int)eState.ACTIVE];
+                m_eState = eState.ACTIVE;
                 
             }
         }
@@ -252,8 +254,9 @@ public class MoveBarrierTrigger : TriggerStateController
 
             if (m_fA <= posi.x)
             {
-                anime.Play(arszStateAnime[(int)eState.READY]);
-                m_eState = eState.BACK;
+                if(null != anime) anime.Play(arszStateAnime[(int)eState.ACTIVE]);
+                m_fTime = Time.time + arfStateInterval[(int)eState.ACTIVE];
+                m_eState = eState.ACTIVE;
             }
         }
 
@@ -269,7 +272,7 @@ public class MoveBarrierTrigger : TriggerStateController
         {            
             // The back wait comes from arfStateInterval, not from the clip length.
             m_fTime = Time.time + arfStateInterval[(int)eState.BACK];
-            anime.Play(arszStateAnime[(int)eState.READY]);
+            if(null != anime) anime.Play(arszStateAnime[(int)eState.READY]);
             m_eState = eState.BACK;
         }
     }

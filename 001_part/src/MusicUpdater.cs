@@ -84,13 +84,14 @@ public class MusicUpdater : MonoBehaviour
 	}
 
     /// <summary>
-    /// Only the reference is dropped; Update then sees null and never records a result for that
-    /// download.
+    /// The download is stopped and released; Update then sees null and never records a result for
+    /// it.
     /// </summary>
     public void StopPatch()
     {
         if(null == m_pkWWW)
             return;
+        m_pkWWW.Dispose();
         m_pkWWW = null;
     }
     
@@ -155,6 +156,7 @@ public class MusicUpdater : MonoBehaviour
             m_eState = EPatchState.eFailed;
         }
         
+        m_pkWWW.Dispose();
         m_pkWWW = null;
 	}
 

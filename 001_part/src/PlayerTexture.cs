@@ -54,11 +54,12 @@ public class PlayerTexture : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the camera and character this component created.
+    /// Removes the camera, character and render texture this component created.
     /// </summary>
     void OnDestroy()
     {
         Destroy(go);
         Destroy(targetGo);
+        Destroy(tex);
     }
 }

@@ -72,6 +72,7 @@ public class PropManager : MonoBehaviour
 		{
 			Debug.LogWarning("[PropManager] null www");
 			yield return true;
+			yield break;
 		}
 		while (!www.isDone)
 			yield return false;
@@ -80,12 +81,14 @@ public class PropManager : MonoBehaviour
 		{
 			Debug.LogWarning("[PropManager] loading SkillMaterialData error = " + www.error);
 			yield return true;
+			yield break;
 		}
 		string szContext = www.text;
 		if (szContext == null || szContext.Length == 0)
 		{
 			Debug.Log("[PropManager] loaded SkillMaterialData text empty " + szContext);
 			yield return true;
+			yield break;
 		}
 
 		// 分割处理
@@ -145,6 +148,7 @@ public class PropManager : MonoBehaviour
 		{
 			Debug.LogWarning("[PropManager] null www");
 			yield return true;
+			yield break;
 		}
 		while (!www.isDone)
 			yield return false;
@@ -153,12 +157,14 @@ public class PropManager : MonoBehaviour
 		{
 			Debug.LogWarning("[PropManager] loading SkillData error = " + www.error);
 			yield return true;
+			yield break;
 		}
 		string szContext = www.text;
 		if (szContext == null || szContext.Length == 0)
 		{
 			Debug.Log("[PropManager] loaded SkillData text empty " + szContext);
 			yield return true;
+			yield break;
 		}
 
 		// 分割处理

@@ -53,6 +53,15 @@ public class ResultController : MonoBehaviour
 			new Vector3(5.05f,m_fHeight,163f),
 			new Vector3(13.61f,m_fHeight,162f)
 		};
+		// The cards stay where the match lobby left them and go off to the left as they go there.
+		m_vEndPosi = m_vStartPosi;
+		m_vGoPosi = new Vector3[] 
+		{
+			new Vector3(-53.37f,m_fHeight,165f),
+			new Vector3(-46.61f,m_fHeight,164f),
+			new Vector3(-39.05f,m_fHeight,163f),
+			new Vector3(-32.61f,m_fHeight,162f)
+		};
 		for(int i = 0;i < iCount;i++)
 		{
 			m_arEState[i] = eState.NORMAL;

@@ -298,6 +298,7 @@ public class RopeController : GameController
         bIsGetStart = false;
         Main.SetGameController(this);
         m_instance = this;
+        GameController.m_instance = this;
 
         m_eState = eState.WAIT_READY;
         m_bIsEnd 
@@ -495,11 +496,16 @@ public class RopeController : GameController
         // In single play the first other slot is driven by a FakeClientController instead of
         // network messages. UseSkillFake and FakeClientHitItem rely on m_arPlayer[0] being that
         // opponent.
-        if (m_bIsSingleGame && m_arPlayer.Length > 0 && null != m_arPlayer[0])
+        if (m_bIsSingleGame && null != m_arPlayer && m_arPlayer.Length > 0 && null != m_arPlayer[0])
         {
             Debug.Log(m_bIsSingleGame);
             m_fakeClientController = m_arPlayer[0].gameObject.AddComponent<FakeClientController>();
             m_fakeClientController.SetData(m_arPlayer[0], m_mainPlayer, Main.GetMapID(), m_fStartTime);
+        }
+        else
+        {
+            // With no simulated opponent left in the room, the race is not played as single play.
+            m_bIsSingleGame = false;
         }
 
 
@@ -1241,15 +1247,15 @@ public class RopeController : GameController
                             NetProtocol.kG2C_ResAddSlideBarrier.usID = (ushort)m_instance.m_iMaxSlideBarrierIndex;
                             NetProtocol.kG2C_ResAddSlideBarrier.btRope = (byte)m_mainPlayer.RopeIndex;
                             // The barrier is placed 3 units below the player, in tenths. For
-                            // example, at height 20 it is sent as 170. Below height 3 the value is
-                            // negative before the ushort cast.
-                            NetProtocol.kG2C_ResAddSlideBarrier.usY = (ushort)Mathf.Round((m_mainPlayer.Y - 3) * 10);
+                            // example, at height 20 it is sent as 170. Below height 3 it is placed
+                            // at 0.
+                            NetProtocol.kG2C_ResAddSlideBarrier.usY = (ushort)Mathf.Round(Mathf.Max(0, m_mainPlayer.Y - 3) * 10);
                             Main.SetFakeMsg(NetProtocol.kG2C_ResAddSlideBarrier);
                         }
                         else
                         {
                             NetProtocol.kC2G_ReqAddSlideBarrier.btRope = (byte)m_mainPlayer.RopeIndex;
-                            NetProtocol.kC2G_ReqAddSlideBarrier.usY = (ushort)Mathf.Round((m_mainPlayer.Y - 3) * 10);
+                            NetProtocol.kC2G_ReqAddSlideBarrier.usY = (ushort)Mathf.Round(Mathf.Max(0, m_mainPlayer.Y - 3) * 10);
                             Main.m_kNetBase.SendGameMessage(NetProtocol.kC2G_ReqAddSlideBarrier);
                             m_mainPlayer.OnDropBarrier();
                         }
@@ -1402,7 +1408,7 @@ public class RopeController : GameController
                         NetProtocol.kG2C_ResAddSlideBarrier.iTime = (int)(Time.time + 1);
                         NetProtocol.kG2C_ResAddSlideBarrier.usID = (ushort)m_instance.m_iMaxSlideBarrierIndex;
                         NetProtocol.kG2C_ResAddSlideBarrier.btRope = (byte)m_arPlayer[0].RopeIndex;
-                        NetProtocol.kG2C_ResAddSlideBarrier.usY = (ushort)Mathf.Round((m_arPlayer[0].Y - 3) * 10);
+                        NetProtocol.kG2C_ResAddSlideBarrier.usY = (ushort)Mathf.Round(Mathf.Max(0, m_arPlayer[0].Y - 3) * 10);
                         Main.SetFakeMsg(NetProtocol.kG2C_ResAddSlideBarrier);
                     }
                 }
@@ -1562,7 +1568,10 @@ public class RopeController : GameController
         if (m_mainPlayer.ID != data.uiID)
         {
             RopePlayer kPlayer = GetPlayer(data.uiID);
-            kPlayer.SetInput(data.btSpeed * 0.01f);
+            if (null != kPlayer)
+            {
+                kPlayer.SetInput(data.btSpeed * 0.01f);
+            }
         }
     }
 
@@ -1574,7 +1583,10 @@ public class RopeController : GameController
         if (m_mainPlayer.ID != data.uiID)
         {
             RopePlayer kPlayer = GetPlayer(data.uiID);
-            kPlayer.SetCharCommend(data.btCmd);
+            if (null != kPlayer)
+            {
+                kPlayer.SetCharCommend(data.btCmd);
+            }
         }
     }
 

@@ -15,8 +15,9 @@ public class RopeHitDetector : MonoBehaviour {
         }
     }
     void OnTriggerExit(Collider hit) {
-        // Unlike enter, this does not check the controller for null.
-        Main.g_pkGameController.LeaveItem(hit.gameObject);
+        if (null != Main.g_pkGameController) {
+            Main.g_pkGameController.LeaveItem(hit.gameObject);
+        }
     }
 
     #endregion

@@ -38,6 +38,7 @@ public class RopeHitWarning : MonoBehaviour {
         fOffset = warningPosi.y - camTrans.position.y;
 
         goUp.SetActive(false);
+        m_iTouching = 0;
 
         rigid = rigidbody;
     }
@@ -58,14 +59,20 @@ public class RopeHitWarning : MonoBehaviour {
     }
 
 
+    // How many colliders touch; the warning goes only when the last one leaves.
+    int m_iTouching;
+
     void OnCollisionEnter(Collision collision) {
+        m_iTouching++;
         foreach (ContactPoint pt in collision.contacts) {
             goUp.SetActive(true);
         }
     }
     void OnCollisionExit(Collision collision) {
-        // Any contact ending hides the warning, even if other contacts remain.
-        goUp.SetActive(false);
+        if (--m_iTouching <= 0) {
+            m_iTouching = 0;
+            goUp.SetActive(false);
+        }
     }
     #endregion
 }

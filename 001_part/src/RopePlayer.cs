@@ -708,7 +708,8 @@ public class RopePlayer : GamePlayer {
                     break;
                 }
             }
-            if (!bIsFind) {
+            // SUPER shields from freeze: it is not taken at all.
+            if (!bIsFind && !(m_bIsSuper && eProType.eType == eSkillType.FREEZE)) {
                 RopePlayer.PlayerState state = new PlayerState();
                 state.fEndTime = Time.time + eProType.iDuration;
                 state.prop = eProType;
@@ -917,6 +918,8 @@ public class RopePlayer : GamePlayer {
     public RopeController.CharMove GetCharMove() {
         GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
         obj.transform.position = transform.position;
+        // The marker of where the sync was taken is gone after a second.
+        Destroy(obj, 1f);
 
         int iLen = queuefInput.Count;
         float fAvgX = 0f;
@@ -938,13 +941,13 @@ public class RopePlayer : GamePlayer {
     }
 
     public void SetCharMove(RopeController.CharMove move) {
-        // Correction is measured against the previous sync target, before fTargetY takes the new
-        // value.
-        fFixY = Y - fTargetY;
+        // Correction is the way from the local height to the new sync target.
+        fFixY = move.fY - Y;
         Debug.Log(fFixY);
 
         GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Sphere);
         obj.transform.position = transform.position;
+        Destroy(obj, 1f);
 
         fTargetY = move.fY;
         m_fInput = move.fAvgSpeed;

@@ -120,6 +120,7 @@ public class SeaController : GameController
 		
 		Main.SetGameController(this);
 		m_instance = this;
+		GameController.m_instance = this;
 		
 		m_eState = eState.WAIT_READY;
 		
@@ -559,7 +560,8 @@ public class SeaController : GameController
 	
 	protected void UpdateHud()
 	{
-		if(null != m_hud)
+		// The main player is set once the start data has arrived.
+		if(null != m_hud && null != m_mainPlayer)
 		{
 			m_fTimeLeft = m_fEndTime - Time.time;
 			
@@ -942,7 +944,9 @@ public class SeaController : GameController
 		{
 			SeaPlayer player = GetPlayer(data.uiID);
 			
-			player.SetInput( data.btSpeed * 0.01f );
+			// An ID without a racer in this scene is ignored.
+			if(null != player)
+				player.SetInput( data.btSpeed * 0.01f );
 		}
 	}
 	
@@ -952,7 +956,8 @@ public class SeaController : GameController
 		{
 			SeaPlayer player = GetPlayer(data.uiID);
 			
-			player.SetCharCommend( data.btCmd);
+			if(null != player)
+				player.SetCharCommend( data.btCmd);
 		}
 	}
 	
@@ -962,7 +967,8 @@ public class SeaController : GameController
 		{
 			SeaPlayer player = GetPlayer(data.uiID);
 		
-			player.SetFixPosi(data);
+			if(null != player)
+				player.SetFixPosi(data);
 		}
 	}
 	

@@ -32,9 +32,10 @@ public class SeaHitDetector : MonoBehaviour
 	
     void OnTriggerExit(Collider hit)
     {
-		// Unlike entry, this does not check for a null controller, so exit events with no
-		// controller set will throw.
-		Main.g_pkGameController.LeaveItem(hit.gameObject);
+		if(null != Main.g_pkGameController)
+		{
+			Main.g_pkGameController.LeaveItem(hit.gameObject);
+		}
   
     }
 }

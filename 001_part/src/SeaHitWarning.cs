@@ -25,6 +25,7 @@ public class SeaHitWarning : MonoBehaviour
 
         // Starts hidden so the warning appears only after the first trigger enter.
         goUp.SetActive(false);
+        m_iInside = 0;
         rigid = rigidbody;
        
        
@@ -43,13 +44,21 @@ public class SeaHitWarning : MonoBehaviour
     Transform transUp;
 
 
+    // How many colliders are inside; the warning goes only when the last one leaves.
+    int m_iInside;
+
     void OnTriggerEnter(Collider collision)
     {
+        m_iInside++;
         goUp.SetActive(true);
 	}
 
 	void OnTriggerExit(Collider collision)
 	{
-        goUp.SetActive(false);
+        if (--m_iInside <= 0)
+        {
+            m_iInside = 0;
+            goUp.SetActive(false);
+        }
 	}
 }

@@ -78,6 +78,7 @@ public class SeaPlayer : GamePlayer
     Material m_lightMat;
     Color m_slowColor = new Color(0.22f, 0.78f, 1.0f, 1.0f);
     Color m_color = new Color(0.674f, 0.7f, 0.73f, 1.0f);
+    Color m_oriColor;
 
     float m_fDeadEndTime;
     protected float m_fNextJumpInterval;
@@ -137,7 +138,8 @@ public class SeaPlayer : GamePlayer
             }
             Debug.Log(prop.eType + " " + bFound);
 
-            if (!bFound)
+            // SUPER shields from freeze, stuck and shock: they are not taken at all.
+            if (!bFound && !(m_bIsSuper && (prop.eType == eSkillType.FREEZE || prop.eType == eSkillType.STUCK || prop.eType == eSkillType.SHOCK)))
             {
                 PlayerState state = new PlayerState();
                 state.fEndTime = Time.time + prop.iDuration;
@@ -217,9 +219,9 @@ public class SeaPlayer : GamePlayer
                             m_bIsSuper = false;
                             break;
                         case eSkillType.SLOW:
-                            m_color.r = 1.0f;
-                            m_color.g = 1.0f;
-                            m_color.b = 1.0f;
+                            m_color.r = m_oriColor.r;
+                            m_color.g = m_oriColor.g;
+                            m_color.b = m_oriColor.b;
                             break;
                     }
 
@@ -301,6 +303,8 @@ public class SeaPlayer : GamePlayer
 
     void Awake()
     {
+        // The tint that a SLOW effect gives back when it ends.
+        m_oriColor = m_color;
         Renderer render = m_fakeLightGo.renderer;
         m_lightMat = render.material;
         m_lightColor = Color.white;
@@ -532,7 +536,7 @@ public class SeaPlayer : GamePlayer
                         bIsShowRun = true;
                         // The x step is the negative of m_fStem, so a positive stem moves the
                         // player toward smaller x.
-                        posi.x = Mathf.Clamp(posi.x - Time.deltaTime * m_fXSpeed * m_fStem, m_fMinX, m_fMaxX);
+                        posi.x = Mathf.Clamp(posi.x - Time.deltaTime * m_fXSpeed * m_fStem, m_fCurrentMin, m_fCurrentMax);
                     }
 
                 }
@@ -543,7 +547,7 @@ public class SeaPlayer : GamePlayer
                     if (0 != m_iTurn)
                     {
                         bIsShowRun = true;
-                        posi.x = Mathf.Clamp(posi.x - Time.deltaTime * m_fXSpeed * m_fStem, m_fMinX, m_fMaxX);
+                        posi.x = Mathf.Clamp(posi.x - Time.deltaTime * m_fXSpeed * m_fStem, m_fCurrentMin, m_fCurrentMax);
                     }
                 }
             }

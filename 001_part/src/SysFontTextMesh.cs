@@ -61,7 +61,8 @@ public class SysFontTextMesh : MonoBehaviour
 			m_szText = m_szText.Substring( 0, 9 ) ;
 		}
 
-        m_fontTexture = new SysFontTexture_GUI(m_iFontSize, m_szText, GUIManager.g_szNormalFontName, Color.black, (int)(m_fWidth * 120), (int)(m_fHeight * 120), true);
+        // The texture size is fixed; m_fWidth and m_fHeight hold world units after a first init.
+        m_fontTexture = new SysFontTexture_GUI(m_iFontSize, m_szText, GUIManager.g_szNormalFontName, Color.black, (int)(1.2f * 120), (int)(0.5f * 120), true);
 
         m_go = new GameObject("namecard");
         m_trans = m_go.transform;

@@ -83,6 +83,8 @@ public void coroutineGetTextureInOrder(eResourceType eType, string szName, SetIn
             m_loadInfoList[m_iNextLoadingPipe] = new List<LoadInfo>();
 
         m_loadInfoList[m_iNextLoadingPipe].Add(loadInfo);
+        // Update may have disabled itself after an earlier batch drained.
+        enabled = true;
     }
     // Round-robin over pipes; with a pipe count of 1 this always returns to 0.
     ++m_iNextLoadingPipe;
@@ -206,8 +208,7 @@ public void OnDestroy()
 }
 
 /// <summary>
-/// Jobs in flight are released here and again through m_jobList, where they also appear, so each
-/// in-flight job's count drops by two.
+/// Every job is released once, through m_jobList, where jobs in flight also appear.
 /// </summary>
 public void clear()
 {
@@ -215,7 +216,7 @@ public void clear()
     {
         if (m_curLoadingJob != null && m_curLoadingJob[i] != null)
         {
-            WWWManager.delWWWLoadingJob(ref m_curLoadingJob[i]);
+            m_curLoadingJob[i] = null;
         }
     }
     if (m_loadInfoList != null)

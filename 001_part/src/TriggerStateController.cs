@@ -93,17 +93,16 @@ public class TriggerStateController : MonoBehaviour
                 //運行start動畫
                 if (Time.time > m_fTime)
                 {
-
+                    if (null != goStart)
+                    {
+                        goStart.SetActive(false);
+                    }
 
                     if (null != goRun)
                     {
                         Animation anime = goRun.GetComponent<Animation>();
                         if (null != anime && null != anime.clip)
                         {
-                            if (null != goStart)
-                            {
-                                goStart.SetActive(false);
-                            }
                             // The run phase lasts one clip length. If there is no clip, m_fTime is
                             // left in the past, so state 2 ends on the next frame.
                             m_fTime = Time.time + anime.clip.length;

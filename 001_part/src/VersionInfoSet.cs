@@ -141,6 +141,7 @@ public class VersionInfoSet
     public IEnumerator LoadFromURL( string szURL )
     {
         m_pkVersionDictionary.Clear();
+        m_bLoadSucceed = false;
 
         // Appending the current time as a query string makes each request URL different, so a
         // cached copy is not reused.

@@ -21,7 +21,11 @@ public class dorlaTroLoginAPI
     public dorlaTroLoginAPI(IntPtr pINetwork, IntPtr pINetServiceMain, IntPtr pIAccountPersist, int iMainServiceNo)
     {
         AndroidJNI.AttachCurrentThread();
-        m_pClassID = AndroidJNI.FindClass("dorlatro/login/unity/LoginAPI");
+        // The class handle is kept in a static between calls, so it is held as a global
+        // reference and FindClass's local one is deleted.
+        IntPtr pLocalClassID = AndroidJNI.FindClass("dorlatro/login/unity/LoginAPI");
+        m_pClassID = AndroidJNI.NewGlobalRef(pLocalClassID);
+        AndroidJNI.DeleteLocalRef(pLocalClassID);
         Debug.LogError("CdorlaTroLoginAPI g");
         m_pFuncConstructor = AndroidJNI.GetMethodID(m_pClassID, "<init>",
                 "(Llannezo/api/INetwork;Llannezo/api/INetService;Llannezo/account/IAccountPersist;I)V");
@@ -50,6 +54,7 @@ public class dorlaTroLoginAPI
         else
         {
             Debug.LogError("Create ILoginModule failed");
+            return;
         }
         Debug.LogError("CdorlaTroLoginAPI k");
         int stateInt = AndroidJNI.CallIntMethod(m_pILoginModule, m_pFuncGetStateInt, m_arkEmptyArg);
@@ -78,7 +83,9 @@ public class dorlaTroLoginAPI
         AndroidJNI.AttachCurrentThread();
         if (m_pClassID.Equals(IntPtr.Zero))
         {
-            m_pClassID = AndroidJNI.FindClass("dorlatro/login/unity/LoginAPI");
+            IntPtr pLocalClassID = AndroidJNI.FindClass("dorlatro/login/unity/LoginAPI");
+            m_pClassID = AndroidJNI.NewGlobalRef(pLocalClassID);
+            AndroidJNI.DeleteLocalRef(pLocalClassID);
         }
         if (m_pFuncStartLobby.Equals(IntPtr.Zero))
         {
@@ -138,42 +145,36 @@ public class dorlaTroLoginAPI
         }
         if (!m_pClassID.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pClassID);
+            AndroidJNI.DeleteGlobalRef(m_pClassID);
             m_pClassID = IntPtr.Zero;
         }
+        // Method IDs are not references: they are only forgotten, never deleted.
         if (!m_pFuncRemoveEditTextLastChar.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncRemoveEditTextLastChar);
             m_pFuncRemoveEditTextLastChar = IntPtr.Zero;
         }
         if (!m_pFuncConstructor.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncConstructor);
             m_pFuncConstructor = IntPtr.Zero;
         }
         if (!m_pFuncStartLogin.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStartLogin);
             m_pFuncStartLogin = IntPtr.Zero;
         }
         if (!m_pFuncGetStateInt.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetStateInt);
             m_pFuncGetStateInt = IntPtr.Zero;
         }
         if (!m_pFuncGetAccout.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncGetAccout);
             m_pFuncGetAccout = IntPtr.Zero;
         }
         if (!m_pFuncDispose.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncDispose);
             m_pFuncDispose = IntPtr.Zero;
         }
         if (!m_pFuncStartLobby.Equals(IntPtr.Zero))
         {
-            AndroidJNI.DeleteLocalRef(m_pFuncStartLobby);
             m_pFuncStartLobby = IntPtr.Zero;
         }
     }

@@ -12,9 +12,9 @@ public class rotateTextureTest : MonoBehaviour {
 	void Start () {
         pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
         // Centres the texture on the screen, with the group and the texture rect both sized to the
-        // texture.
+        // texture; the texture rect is inside the group, so it starts at the group's corner.
         rGroup = new Rect(pivotPoint.x - tex.width * 0.5f, pivotPoint.y - tex.height * 0.5f, tex.width, tex.height);
-        rect = new Rect(pivotPoint.x - tex.width * 0.5f, pivotPoint.y - tex.height * 0.5f, tex.width, tex.height);
+        rect = new Rect(0, 0, tex.width, tex.height);
         
 	}
 	

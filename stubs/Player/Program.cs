@@ -68,7 +68,7 @@ public static class Program
                 Console.WriteLine("---- screen " + Screen.width + "x" + Screen.height + " ----");
                 foreach (GUIDrawn d in GUI.Drawn) Console.WriteLine(d);
                 if (LoginAPI.Waiting != null) Console.WriteLine("Overlay  platform sign-in box: waiting for a name (type NAME)");
-                if (TouchScreenKeyboard.Current != null) Console.WriteLine("Overlay  on-screen keyboard: \"" + TouchScreenKeyboard.Current.text + "\" (type TEXT)");
+                if (TouchScreenKeyboard.Current != null) Console.WriteLine("Overlay  on-screen keyboard: \"" + (TouchScreenKeyboard.Current.secure ? new string('*', (TouchScreenKeyboard.Current.text ?? "").Length) : TouchScreenKeyboard.Current.text) + "\" (type TEXT)");
                 Console.WriteLine("----");
                 break;
             case "quit": return false;

@@ -48,7 +48,13 @@ namespace UnityEngine
         public static IntPtr FindClass(string name) { Type t = FindJavaType(name); return t == null ? IntPtr.Zero : NewRef(t); }
         public static IntPtr NewStringUTF(string s) { return NewRef(s); }
         public static IntPtr NewGlobalRef(IntPtr obj) { return NewRef(Deref(obj)); }
-        public static void DeleteLocalRef(IntPtr obj) { lock (s_refs) s_refs.Remove(obj.ToInt64()); }
+        /// <summary>Deleting null does nothing; deleting what is not a live reference (a method id, a
+        /// reference deleted already) is a JNI error, as on the device.</summary>
+        public static void DeleteLocalRef(IntPtr obj)
+        {
+            lock (s_refs)
+                if (obj != IntPtr.Zero && !s_refs.Remove(obj.ToInt64())) throw new InvalidOperationException("JNI: " + obj + " is not a reference");
+        }
         public static void DeleteGlobalRef(IntPtr obj) { DeleteLocalRef(obj); }
 
         /// <summary>Splits "(Ljava/lang/String;I)V" into its argument codes and its return code.</summary>
@@ -113,7 +119,7 @@ namespace UnityEngine
             if (m.name == "<init>") return Activator.CreateInstance(m.type, values);
             object target = Deref(obj);
             MethodInfo declared = m.type.GetMethods().First(x => x.Name == m.name && x.GetParameters().Length == values.Length);
-            if (!declared.IsStatic && target == null) return null; // a call on a null object does nothing here
+            if (!declared.IsStatic && target == null) throw new NullReferenceException("JNI: " + m.name + " called on a null object");
             bool isStatic = declared.IsStatic;
             MethodInfo mi = m.type.GetMethods(BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance))
                 .First(x => x.Name == m.name && x.GetParameters().Length == values.Length);

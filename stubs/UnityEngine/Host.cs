@@ -16,6 +16,7 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public IEnumerator root;
+            public string name;
             public object wait;
             public float waitUntil;
             public Coroutine handle = new Coroutine();
@@ -98,9 +99,9 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            Routine r = new Routine { owner = owner, root = routine };
+            Routine r = new Routine { owner = owner, root = routine, name = name };
             r.stack.Push(routine);
             s_routines.Add(r);
             Step(r);
@@ -150,6 +151,11 @@ namespace UnityEngine
         {
             s_invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + delay, repeat = repeat });
         }
+        internal static void StopCoroutine(MonoBehaviour owner, string name)
+        {
+            foreach (Routine r in s_routines.Where(r => r.owner == (object)owner && r.name == name).ToList()) Finish(r);
+        }
+
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));

@@ -236,8 +236,10 @@ namespace UnityEngine
         {
             MethodInfo m = Host.FindMethod(GetType(), methodName);
             object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return StartCoroutine((IEnumerator)r);
+            return Host.StartCoroutine(this, (IEnumerator)r, methodName);
         }
+        /// <summary>Stops the coroutines started by this name.</summary>
+        public void StopCoroutine(string methodName) { Host.StopCoroutine(this, methodName); }
 
         public void Invoke(string methodName, float time) { Host.Schedule(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Schedule(this, methodName, time, repeatRate); }

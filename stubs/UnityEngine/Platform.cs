@@ -44,11 +44,13 @@ namespace UnityEngine
         public static TouchScreenKeyboard Current { get; private set; }
         public string text;
         public bool done;
+        /// <summary>Opened for a password: the typed text is hidden.</summary>
+        public bool secure { get; private set; }
         bool m_bActive = true;
         public bool active { get { return m_bActive; } set { m_bActive = value; if (!value && Current == this) Current = null; } }
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default)
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false)
         {
-            Current = new TouchScreenKeyboard { text = text };
+            Current = new TouchScreenKeyboard { text = text, secure = secure };
             return Current;
         }
         /// <summary>Types text into the open keyboard and closes it; false when none is open.</summary>
@@ -124,7 +126,9 @@ namespace UnityEngine
         public static void Log(object message) { Console.Error.WriteLine(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
+        /// <summary>The exceptions logged, as Unity's console lists them.</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+        public static void LogException(Exception e) { lock (Exceptions) Exceptions.Add(e); Console.Error.WriteLine("Exception: " + e); }
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
         public static void DrawRay(Vector3 a, Vector3 d) { }

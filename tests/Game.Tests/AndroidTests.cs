@@ -21,6 +21,7 @@ public class AndroidTests
             Assert.True(BikeAPI.SoftwareControl);
             Host.Shutdown();
             Assert.False(BikeAPI.SoftwareControl);
+            Assert.Empty(Debug.Exceptions);     // no JNI call on a null object, no method id deleted as a reference
         }
     }
 
@@ -60,6 +61,31 @@ public class AndroidTests
     }
 
     [Fact]
+    public void CalibrationFromLoginSavesTheLimitsInTheGameFolderAndGoesBack()
+    {
+        using (Session s = new Session())
+        {
+            s.SignIn("rider1");
+            GUIManager.EnableGUI(eGUIName.BikeCalibrate);      // as LOGIN's fix button asks
+            s.WaitScreen<BikeCalibrate>();
+            BikeAPI.TurnValue = 120;
+            s.Frames(3);
+            s.Press(eBikeButton.R_RIGHT);
+            BikeAPI.TurnValue = 146;                            // no travel to the right of the centre
+            s.Frames(3);
+            s.Press(eBikeButton.R_RIGHT);
+            s.Press(eBikeButton.R_RIGHT);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(s.Folder, "cali" + BikeAPI.BikeID + ".dat")));
+            BikeAPI.TurnValue = 130;
+            s.Frames(2);
+            Assert.True(float.IsFinite(Main.g_bikeInput.GetStemLean()));
+            Assert.True(Main.g_bikeInput.GetStemLean() < 0);
+            s.Press(eBikeButton.R_RIGHT);
+            s.WaitScreen<GUILogin>();
+        }
+    }
+
+    [Fact]
     public void SignInWithANameOpensLoginWithTheRidersKey()
     {
         using (Session s = new Session())
@@ -68,6 +94,7 @@ public class AndroidTests
             LoginAPI.TypeText("rider1");
             s.Until(() => Session.Screen<GUILogin>() != null && Session.Screen<GUILogin>().enabled, what: "LOGIN");
             Assert.Equal("rider1", Main.m_kNetBase.GetAuthKey());
+            Assert.Empty(Debug.Exceptions);     // the sign-in API disposed without deleting its method ids
         }
     }
 

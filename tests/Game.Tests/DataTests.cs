@@ -57,10 +57,15 @@ public class DataTests
         Assert.Equal(101, full.iTextIndex);
         Assert.Equal(TextAnchor.MiddleCenter, full.eTextAnchor);
         Assert.Equal(2f, full.fFontRatio, 3);
+
+        GUIData noOptions = new GUIData("title\t20\t8\t60\t14\t101");
+        Assert.Equal(1f, noOptions.fFontRatio);            // its text keeps the base size
+        Assert.Equal(TextAnchor.MiddleCenter, noOptions.eTextAnchor);
+        Assert.Equal(string.Empty, noOptions.szImage);
     }
 
     [Fact]
-    public void LanguageSkipsLinesWithoutAnIdAndStopsAtAnIdWithoutText()
+    public void LanguageSkipsLinesWithoutAnIdOrWithoutText()
     {
         string file = Path.Combine(Application.streamingAssetsPath, "Language", "ENGLISH.txt");
         File.WriteAllText(file, "no id here\n7\tSeven\n7\tSeven again\n8\n9\tNine\n");
@@ -71,7 +76,8 @@ public class DataTests
             language.StartCoroutine(language.Init(eLanguageType.ENGLISH));
             Host.Frame();
             Assert.Equal("Seven", Language.GetString(7));
-            Assert.Equal(string.Empty, Language.GetString(9));
+            Assert.Equal(string.Empty, Language.GetString(8));
+            Assert.Equal("Nine", Language.GetString(9));
         }
         finally
         {

@@ -32,12 +32,13 @@ public class RaceTests
 
     /// <summary>A rope race against the simulated rival, on a map the test builds, started as the
     /// lobby's messages start it.</summary>
-    static RopeController RopeRace(Session s, eGameType type)
+    static RopeController RopeRace(Session s, eGameType type, bool rivalLeaves = false)
     {
         s.ToSignIn();
         s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
         Main.SetGameType(type);
         s.Feed(new NetProtocol.G2C_PlyEnterFake { uiPlayerID = GameServer.FakeID, szName = "Rival" });
+        if (rivalLeaves) s.Feed(new NetProtocol.G2C_PlyLeave { uiPlayerID = GameServer.FakeID });
         s.Feed(new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
         s.Feed(new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1031 });
         RopeController rope = Scene.RopeMap();
@@ -145,20 +146,80 @@ public class RaceTests
             Assert.Null(GameObject.Find("GameController"));
         }
     }
+
+    [Fact]
+    public void RaceWhoseRivalLeftStartsAloneAndIsLeftThroughTheGameController()
+    {
+        using (Session s = new Session())
+        {
+            RopeRace(s, eGameType.ROPE_DISTANCE, rivalLeaves: true);
+            s.Frames(30);
+            Assert.Empty(Debug.Exceptions);
+            NetProtocol.kC2G_EnterRoom.btRoomType = 0;
+            GameController.LeaveGame();
+            Assert.Equal(1, NetProtocol.kC2G_EnterRoom.btRoomType);
+            s.Until(() => Session.Screen<GUIMenu>() != null && Session.Screen<GUIMenu>().enabled, what: "the menu");
+        }
+    }
+
+    public static Skill Super() { return new Skill(9, new SkillMaterial(9, eSkillType.SUPER, 0, 3), null, eEffectName.NONE, eEffectName.NONE, eEffectName.NONE); }
+
+    [Fact]
+    public void SuperShieldsTheRiderFromFreeze()
+    {
+        using (Session s = new Session())
+        {
+            RopeRace(s, eGameType.ROPE_DISTANCE);
+            Rider().AddState(Super());
+            Rider().AddState(PropManager.GetSkill(4));
+            Assert.False(Has(Rider(), eSkillType.FREEZE));
+        }
+    }
+
+    [Fact]
+    public void MovingBarrierAttacksAtItsTimeAtTheEndOfItsDashThenComesBack()
+    {
+        Host.Reset();
+        GameObject go = new GameObject("barrier");
+        go.SetActive(false);
+        Collider box = go.AddComponent<BoxCollider>();
+        MoveBarrierTrigger barrier = go.AddComponent<MoveBarrierTrigger>();
+        Animation anime = new GameObject("model").AddComponent<Animation>();
+        anime.transform.parent = go.transform;
+        go.SetActive(true);
+        float start = Time.time;
+        barrier.Active(start + 3);                      // the clips last 1 s: the wait ends at +2
+        while (Time.time < start + 1.5f) Host.Frame();
+        Assert.False(anime["Attack"].enabled);
+        while (Time.time < start + 2.2f) Host.Frame();
+        Assert.True(anime["Attack"].enabled);
+        while (Time.time < start + 3.5f) Host.Frame();  // the dash ends near +2.4, then 2 s of attack
+        Assert.True(anime["Eating"].enabled);
+        Assert.False(box.enabled);
+        while (Time.time < start + 6) Host.Frame();     // and 1 s back
+        Assert.True(box.enabled);
+        Host.Reset();
+    }
 }
 
 public class SeaRaceTests
 {
+    /// <summary>Signed in, with Bob in the room and the match made, the start not yet given.</summary>
+    static void SeaMatch(Session s)
+    {
+        s.ToSignIn();
+        s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
+        Main.SetGameType(eGameType.SEA_SPEED);
+        s.Feed(new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });
+        s.Feed(new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
+    }
+
     [Fact]
     public void SeaRaceStartsAtTheStartTimeAndEndsOnTheResult()
     {
         using (Session s = new Session())
         {
-            s.ToSignIn();
-            s.Feed(new NetProtocol.G2C_Login { uiID = 1001, szName = "Alice" });
-            Main.SetGameType(eGameType.SEA_SPEED);
-            s.Feed(new NetProtocol.G2C_PlyEnter { uiPlayerID = 1002, szName = "Bob" });
-            s.Feed(new NetProtocol.G2C_MatchSucc { iCurrentTime = 1000, iSpd = 30 });
+            SeaMatch(s);
             s.Feed(new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1004 });
             SeaController sea = Scene.SeaMap();
             sea.enabled = true;
@@ -169,10 +230,36 @@ public class SeaRaceTests
             Assert.False(sea.m_arPlayerGO[1].activeSelf);
 
             s.Frames(100);
+            Assert.Empty(Debug.Exceptions);
             Main.SetFakeMsg(new NetProtocol.G2C_Result { szScoreList = "0,0,0,0,", szIDList = "1001,1002,0,0," });
             s.Until(() => GameObject.Find("Main Camera").transform.position == new Vector3(0, 0, 100), 10, "the end");
             Assert.False(GameObject.Find("Main Camera").GetComponent<CameraFollow>().enabled);
         }
     }
 
+    [Fact]
+    public void SeaMapEnabledBeforeTheStartWaitsIgnoresUnknownRacersAndSuperShields()
+    {
+        using (Session s = new Session())
+        {
+            SeaMatch(s);
+            Scene.SeaMap().enabled = true;
+            s.Frames(10);
+            Assert.Empty(Debug.Exceptions);
+            Main.SetFakeMsg(new NetProtocol.G2C_StartGame { iStartTime = 1001, iEndTime = 1031 });
+            SeaPlayer swimmer = GameObject.Find("MainPlayer").GetComponent<SeaPlayer>();
+            s.Until(() => swimmer.enabled, 3, "the start");
+
+            Main.SetFakeMsg(new NetProtocol.G2C_CharSpeed { uiID = 4242, btSpeed = 50 });
+            Main.SetFakeMsg(new NetProtocol.G2C_CharCommend { uiID = 4242, btCmd = 8 });
+            Main.SetFakeMsg(new NetProtocol.G2C_CharPosi { uiID = 4242 });
+            s.Frames(5);
+            Assert.Empty(Debug.Exceptions);
+
+            swimmer.AddState(RaceTests.Super());
+            swimmer.AddState(PropManager.GetSkill(4));
+            swimmer.AddState(PropManager.GetSkill(6));
+            Assert.DoesNotContain(swimmer.m_listState, st => st.prop.eType == eSkillType.FREEZE || st.prop.eType == eSkillType.SHOCK);
+        }
+    }
 }

@@ -127,6 +127,114 @@ public class RulesTests
             GUIManager.EnableGUI(eGUIName.DORLATRO_LOGIN, null, null, true);
             s.Until(() => first == null, what: "the old screen destroyed");
             Assert.NotNull(Session.Screen<GUIdorlaTroLogin>());
+
+            // Once the shown screen is taken away, asking for it again builds it anew.
+            GUIdorlaTroLogin second = Session.Screen<GUIdorlaTroLogin>();
+            GUIManager.DisableGUI();
+            s.Until(() => second == null, what: "the screen taken away");
+            GUIManager.EnableGUI(eGUIName.DORLATRO_LOGIN);
+            s.Until(() => Session.Screen<GUIdorlaTroLogin>() != null, 5, "the screen shown again");
+        }
+    }
+
+    class Widget : MonoBehaviour
+    {
+        public GUIUtil util;
+        void OnGUI() { util.Draw(); }
+    }
+
+    [Fact]
+    public void ClearedTextLeavesNoCaptionAndThePasswordKeyboardHidesWhatIsTyped()
+    {
+        using (Session s = new Session())
+        {
+            s.ToSignIn();
+            GUIData data = new GUIData("field\t10\t10\t30\t10\t-1\t3\t\t\t10");
+            GUIUtilLabel label = new GUIUtilLabel(data, null);
+            label.Text = "Alice";
+            Assert.True(label.TextWidth > 0);
+            label.Text = "";
+            Assert.Equal(0, label.TextWidth);
+
+            Widget widget = new GameObject("widget").AddComponent<Widget>();
+            void TypedThenCleared(GUIUtil util, System.Action<string> setText, string caption)
+            {
+                widget.util = util;
+                setText("abc");
+                Host.Frame();
+                Assert.True(Session.Shows(caption));
+                setText("");
+                Host.Frame();
+                Assert.False(Session.Shows(caption));
+            }
+            GUIUtilTextField field = new GUIUtilTextField(data, null);
+            TypedThenCleared(field, text => field.Text = text, "abc");
+            GUIUtilPasswordField password = new GUIUtilPasswordField(data, null);
+            TypedThenCleared(password, text => password.Text = text, "***");
+            GUI.Click(password.Rect.center.x, password.Rect.center.y);
+            Host.Frame();
+            Assert.True(TouchScreenKeyboard.Current.secure);
+        }
+    }
+
+    [Fact]
+    public void TextureLoaderTakesRequestsAfterABatchAndReleasesAJobInFlightOnce()
+    {
+        Host.Reset();
+        TextureLoader loader = new GameObject("loader").AddComponent<TextureLoader>();
+        int delivered = 0;
+        loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "", (tex, i) => delivered++);
+        for (int i = 0; i < 3; i++) Host.Frame();
+        Assert.Equal(1, delivered);
+        Assert.False(loader.m_bIsLoading);
+        loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "", (tex, i) => delivered++);
+        for (int i = 0; i < 3; i++) Host.Frame();
+        Assert.Equal(2, delivered);
+        Assert.False(loader.m_bIsLoading);
+
+        // A job in flight is shared with another holder; clearing the loader leaves it to that holder.
+        loader.CoroutineGetTexture(eResourceType.GUI_TEXTURE, "shared-tex", (tex, i) => { });
+        Host.Frame();
+        WWWLoadingJob held = WWWManager.getWWWLoadingJob(eResourceType.GUI_TEXTURE, eAssetType.TEXTURE, "shared-tex");
+        loader.clear();
+        Assert.Same(held, WWWManager.getWWWLoadingJob(eResourceType.GUI_TEXTURE, eAssetType.TEXTURE, "shared-tex"));
+        WWWManager.delWWWLoadingJob(ref held);
+        held = WWWManager.getWWWLoadingJob(eResourceType.GUI_TEXTURE, eAssetType.TEXTURE, "shared-tex");
+        WWWManager.delWWWLoadingJob(ref held);
+        Host.Reset();
+    }
+
+    [Fact]
+    public void MonsterResumesAtTheStageOfItsSavedCount()
+    {
+        Monster monster = new Monster(1, new MonsterData { iTotalCount = 100 }, 50);
+        Assert.Equal(eMonsterGrowth.CHILD, monster.GrowthState);
+        Assert.Equal(0.4286f, monster.Size, 3);          // between the stage's sizes, as a click gives
+        int levelUps = 0;
+        monster.m_arOnLevelUp[0] = () => levelUps++;
+        monster.Click();
+        Assert.Equal(0, levelUps);
+        Assert.Equal(eMonsterGrowth.CHILD, monster.GrowthState);
+    }
+
+    [Fact]
+    public void ResultCardsEnterAndGoOffCallingBackAtTheEnd()
+    {
+        using (Session s = new Session())
+        {
+            s.ToSignIn();
+            GameObject go = new GameObject("result");
+            go.SetActive(false);
+            ResultController result = go.AddComponent<ResultController>();
+            result.m_arTrans = new[] { new GameObject("card").transform };
+            result.rotate = new GameObject("bg").AddComponent<BgRotate>();
+            go.SetActive(true);
+            s.Frames(60);
+            Assert.Empty(Debug.Exceptions);
+            bool ended = false;
+            result.Go(() => ended = true);
+            s.Until(() => ended, 5, "the cards gone");
+            Assert.Equal(-53.37f, result.m_arTrans[0].position.x, 2);
         }
     }
 }
