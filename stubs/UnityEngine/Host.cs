@@ -265,7 +265,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Behaviours()) Call(b, "OnApplicationPause", paused);
         }
 
-        /// <summary>Forgets every object, routine and timer, and resets time: a fresh player.</summary>
+        /// <summary>Forgets every object, routine, timer and logged exception, and resets time: a fresh player.</summary>
         public static void Reset()
         {
             foreach (GameObject g in LiveObjects()) g.m_bDestroyed = true;
@@ -273,6 +273,7 @@ namespace UnityEngine
             Time.time = 0; FrameCount = 0; QuitRequested = false;
             Application.loadedLevelName = string.Empty;
             LevelLoaded = null;
+            lock (Debug.Exceptions) Debug.Exceptions.Clear();
         }
     }
 }

@@ -23,7 +23,6 @@ public sealed class Session : IDisposable
     public Session(int version = 14, int webPort = 0, string folder = null)
     {
         Host.Reset();
-        lock (Debug.Exceptions) Debug.Exceptions.Clear();
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = Folder;
         BikeAPI.ServiceInstalled = true;
