@@ -53,7 +53,6 @@ public class BikeSensorSystem2 : MonoBehaviour
     /// once.
     /// </summary>
     private jvalue[]                m_arkOneArg                     = new jvalue[1];
-    private static int              aaa = 0;
     private static jvalue[]         m_arkEmptyArg = new jvalue[0];
 
     public static bool CheckService()

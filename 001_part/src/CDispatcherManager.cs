@@ -73,24 +73,24 @@ public class CDispatcherManager
 
     public List<CDispatcherAddr> getRanDispatchers()
     {
-        List<CDispatcherAddr> aa = new List<CDispatcherAddr>();
+        List<CDispatcherAddr> remaining = new List<CDispatcherAddr>();
         foreach (DictionaryEntry d in m_colDispatcher)
         {
-            aa.Add((CDispatcherAddr)d.Value);
+            remaining.Add((CDispatcherAddr)d.Value);
         }
 
-        List<CDispatcherAddr> tra = new List<CDispatcherAddr>();
-        int m = 0;
-        while (aa.Count > 0)
+        List<CDispatcherAddr> shuffled = new List<CDispatcherAddr>();
+        int iIndex = 0;
+        while (remaining.Count > 0)
         {
-            m = (int)(Math.Floor(new Random().NextDouble() * 10000000 * 10) % aa.Count);
-            tra.Add(aa[m]);
-            aa.RemoveAt(m);
-            if (tra.Count >= 10)
+            iIndex = (int)(Math.Floor(new Random().NextDouble() * 10000000 * 10) % remaining.Count);
+            shuffled.Add(remaining[iIndex]);
+            remaining.RemoveAt(iIndex);
+            if (shuffled.Count >= 10)
             {
-                aa.Clear();
+                remaining.Clear();
             }
         }
-        return tra;
+        return shuffled;
     }
 }

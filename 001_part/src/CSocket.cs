@@ -131,9 +131,9 @@ public class CSocket
                 if (m_socket.Available >= 3)
                 {
                     //先拿封包長度
-                    byte[] n = new byte[3];
-                    m_socket.Receive(n, 0, 3, SocketFlags.None);
-                    m_revCurrentSize = (n[0] << 16) + (n[1] << 8) + n[2];
+                    byte[] header = new byte[3];
+                    m_socket.Receive(header, 0, 3, SocketFlags.None);
+                    m_revCurrentSize = (header[0] << 16) + (header[1] << 8) + header[2];
                     m_i已收長度 = 0;
                     m_收集包 = new byte[m_revCurrentSize];
                 }
@@ -147,30 +147,30 @@ public class CSocket
             if (m_revCurrentSize > 0 && m_socket.Available > 0)
             {
                 //收取封包
-                byte[] n2;
+                byte[] buffer;
                 if (m_socket.Available >= m_revCurrentSize)
                 {
-                    n2 = new byte[m_revCurrentSize];
-                    int n3 = m_socket.Receive(n2, 0, m_revCurrentSize, SocketFlags.None);
-                    Array.Copy(n2, 0, m_收集包, m_i已收長度, n3);
-                    m_revCurrentSize -= n3;
-                    m_i已收長度 += n3;
+                    buffer = new byte[m_revCurrentSize];
+                    int iReceived = m_socket.Receive(buffer, 0, m_revCurrentSize, SocketFlags.None);
+                    Array.Copy(buffer, 0, m_收集包, m_i已收長度, iReceived);
+                    m_revCurrentSize -= iReceived;
+                    m_i已收長度 += iReceived;
                 }
                 else
                 {
-                    int n5 = m_socket.Available;
-                    n2 = new byte[n5];
-                    int n6 = m_socket.Receive(n2, 0, n5, SocketFlags.None);
-                    Array.Copy(n2, 0, m_收集包, m_i已收長度, n6);
-                    m_revCurrentSize -= n6;
-                    m_i已收長度 += n6;
+                    int iAvailable = m_socket.Available;
+                    buffer = new byte[iAvailable];
+                    int iReceived = m_socket.Receive(buffer, 0, iAvailable, SocketFlags.None);
+                    Array.Copy(buffer, 0, m_收集包, m_i已收長度, iReceived);
+                    m_revCurrentSize -= iReceived;
+                    m_i已收長度 += iReceived;
                 }
 
                 if (m_revCurrentSize == 0)
                 {
-                    ByteArray n4 = new ByteArray();
-                    n4.AddRange(m_收集包);
-                    addQueue(n4);
+                    ByteArray packet = new ByteArray();
+                    packet.AddRange(m_收集包);
+                    addQueue(packet);
                     lastRecvTime = DateTime.Now;
                 }
                 else

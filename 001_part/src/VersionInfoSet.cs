@@ -126,9 +126,9 @@ public class VersionInfoSet
 			szDestPath = m_szCustomPath;
 
         string szTargetPath = szDestPath+"/" + szFileName;
-        int iError = 0;
-        byte[] rgTextBytes = FileLoader.Read( szTargetPath, ref iError );
-        if( iError != 0 )
+        int iBytesRead = 0;
+        byte[] rgTextBytes = FileLoader.Read( szTargetPath, ref iBytesRead );
+        if( iBytesRead != 0 )
         {
             LoadFromByteArray(rgTextBytes);
             bLoadSucceed = true;
