@@ -311,8 +311,8 @@ public class GUIResult : GUIBase
 	{
 		MsgBase msg = Main.GetNetMsg();
 		
-		// Message type 120 triggers a fresh layout of the results.
-		if(msg != null && msg.m_sType == 120)
+		// A G2C_Result triggers a fresh layout of the results.
+		if(msg != null && msg.m_sType == (short)eNetProtocolType.G2C_Result)
 		{
 			SetResult();
 		}

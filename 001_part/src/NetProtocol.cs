@@ -167,7 +167,7 @@ public class NetProtocol
     {
         // Only type code 1 is treated as an error; every other message passes through without
         // logging.
-        if( msg.m_sType == 1 )
+        if( msg.m_sType == (short)eNetProtocolType.Res_ErrCode )
         {
             // The received message replaces the shared static instance, so after this call
             // kRes_ErrCode holds the last error that came in, not the one built at startup.

@@ -372,7 +372,7 @@ public class RopeController : GameController
         bIsGetStart = bIsGetStart || Main.IsGetStart();
 
         // Without a start, the controller stays in WAIT_READY. Update calls InitGame again when
-        // message 119 arrives.
+        // G2C_StartGame arrives.
         if (!bIsGetStart)
         {
             Debug.Log("false == bIsGetStart " + enabled);
@@ -618,14 +618,13 @@ public class RopeController : GameController
         MsgBase kMsg = Main.GetNetMsg();
         if (null != kMsg)
         {
-            // Message 119 is handled as G2C_StartGame. It reruns InitGame with bIsGetStart forced
-            // on.
-            if (kMsg.m_sType == 119)
+            // G2C_StartGame reruns InitGame with bIsGetStart forced on.
+            if (kMsg.m_sType == (short)eNetProtocolType.G2C_StartGame)
             {
                 bIsGetStart = true;
                 Debug.Log("[RopeController] G2C_StartGame");
                 InitGame();
-            }else if(kMsg.m_sType == 109)
+            }else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ApplySkill)
             {
                 NetProtocol.kG2C_ApplySkill = kMsg as NetProtocol.G2C_ApplySkill;
                 // A stamp skill (1) that this client cast was already applied locally by UseSkill
@@ -641,32 +640,32 @@ public class RopeController : GameController
                     ApplySkill(m_fSetStemInterval, NetProtocol.kG2C_ApplySkill.btSkill, NetProtocol.kG2C_ApplySkill.uiSourceID, NetProtocol.kG2C_ApplySkill.TargetID);
                 }
             }
-            else if(kMsg.m_sType == 107)
+            else if(kMsg.m_sType == (short)eNetProtocolType.G2C_CharPosi)
             {
                 SetPosi(kMsg as NetProtocol.G2C_CharPosi);
             }
-            else if (kMsg.m_sType == 112)
+            else if (kMsg.m_sType == (short)eNetProtocolType.G2C_ResActiveTrigger)
             {
                 NetProtocol.kG2C_ResActiveTrigger = kMsg as NetProtocol.G2C_ResActiveTrigger;
                 ActiveSlideBarrier(NetProtocol.kG2C_ResActiveTrigger.usID, NetProtocol.kG2C_ResActiveTrigger.iTime);
             }
-            else if(kMsg.m_sType == 114)
+            else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ResHitSlideBarrier)
             {
                 OnHitSlideBarrier(kMsg as NetProtocol.G2C_ResHitSlideBarrier);
             }
-            else if (kMsg.m_sType == 103)
+            else if (kMsg.m_sType == (short)eNetProtocolType.G2C_CharSpeed)
             {
                 SetInput(kMsg as NetProtocol.G2C_CharSpeed);
             }
-            else if(kMsg.m_sType == 105)
+            else if(kMsg.m_sType == (short)eNetProtocolType.G2C_CharCommend)
             {
                 SetCommend(kMsg as NetProtocol.G2C_CharCommend);
             }
-            else if(kMsg.m_sType == 123)
+            else if(kMsg.m_sType == (short)eNetProtocolType.G2C_ResAddSlideBarrier)
             {
                 AddSlideBarrier(kMsg as NetProtocol.G2C_ResAddSlideBarrier);
             }
-            else if(kMsg.m_sType == 120)
+            else if(kMsg.m_sType == (short)eNetProtocolType.G2C_Result)
             {
                 // A result that arrives before the 4 second finish delay is remembered.
                 // OnSwitchFinalUpdate applies it on entering FINAL.
