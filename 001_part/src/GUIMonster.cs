@@ -503,7 +503,7 @@ public class GUIMonster : GUIBase
 				
 				// Fades the body alpha toward 0.3 from its current value as the ready phase runs
 				// out.
-				m_color.a = Mathf.Lerp(m_fSwitchUpInterval, m_color.a, fRatio);
+				m_color.a = Mathf.Lerp(0.3f, m_color.a, fRatio);
 				m_rCurrent = Tools.LerpRectFromBottomCenter(m_rStartChildReady, m_rCurrent, fRatio);
 			}
 			break;
@@ -572,7 +572,7 @@ public class GUIMonster : GUIBase
 					
 					m_iEyeCurrent = 1;
 					
-					m_fNextUpdateEyeTime = Time.time + m_fSwitchDownInterval;
+					m_fNextUpdateEyeTime = Time.time + 0.2f;
 					
 					if(iGrowthIndex * 2 + m_iEyeCurrent >= m_arTexAllEye.Length)
 					{
@@ -745,9 +745,9 @@ public class GUIMonster : GUIBase
 	{		
 		Vector2 vRect = Input.mousePosition;
 		if(m_bIsLeft)
-			vRect.x = 0.5f * Screen.width - m_fSwitchReadyInterval * Screen.height;
+			vRect.x = 0.5f * Screen.width - 0.1f * Screen.height;
 		else
-			vRect.x = 0.5f * Screen.width + m_fSwitchReadyInterval * Screen.height;
+			vRect.x = 0.5f * Screen.width + 0.1f * Screen.height;
 		vRect.y = 0.6f * Screen.height;
 		m_queueHeart.Enqueue(new Heart(new Rect(vRect.x, vRect.y, m_rHeart.height, m_rHeart.height)));
 		
@@ -758,7 +758,7 @@ public class GUIMonster : GUIBase
 		Random.Range(0, 30) == 0)
 		{
 			float fTmp = m_rBigHeart.height * Random.Range(1.5f, 2f);
-			m_queueBigHeart.Enqueue(new CBigHeart(new Rect(0.5f * Screen.width + m_fSwitchReadyInterval * Screen.height, 0.7f * Screen.height, fTmp, fTmp), m_styleTransparent, !m_bIsLeft,OnPop));
+			m_queueBigHeart.Enqueue(new CBigHeart(new Rect(0.5f * Screen.width + 0.1f * Screen.height, 0.7f * Screen.height, fTmp, fTmp), m_styleTransparent, !m_bIsLeft,OnPop));
 		}
 		
 		// UpdateSize resets m_fEndTime to now and snaps m_rCurrent to rest, so every click
@@ -822,7 +822,7 @@ public class GUIMonster : GUIBase
 			m_iLevelUpTexIndex = 0;
 			
 			// The level-up background starts faint. LEVEL_UP_GROW then raises its alpha to 1.
-			m_cLvlUp = new Color(1f, 1f, 1f, m_fSwitchDownInterval);
+			m_cLvlUp = new Color(1f, 1f, 1f, 0.2f);
 		}
 		
 		UpdateCount();
@@ -838,7 +838,7 @@ public class GUIMonster : GUIBase
 		// Growth ratios are scaled by 0.6 of the screen height and pushed down by 0.3 of it. For
 		// example, on a 1000 px screen a ratio height of 0.5 gives 300 px, starting at y 300.
 		m_rOri = Tools.RectMultiplyRatio(data.rRatio, 0.6f*Screen.height);
-		m_rOri.y += m_fSwitchUpInterval * Screen.height;
+		m_rOri.y += 0.3f * Screen.height;
 		m_rMonEyeRectOri = data.rEyeRatio;
 		
 		
@@ -853,7 +853,7 @@ public class GUIMonster : GUIBase
 	
 		m_rCupRect.x 		= 0.5f*(Screen.width - m_rCupRect.width);
 		// Bottom-aligned, so the cup's lower edge stays fixed as NextLevelSize changes.
-		m_rCupRect.y 		= m_fSwitchDownInterval*Screen.height + rRatioCup.y + rRatioCup.height - m_rCupRect.height;
+		m_rCupRect.y 		= 0.2f*Screen.height + rRatioCup.y + rRatioCup.height - m_rCupRect.height;
 					
 		
 		m_rOri.y += m_fCupOffset;
@@ -888,7 +888,7 @@ public class GUIMonster : GUIBase
 		m_rCurrentOri.height = m_rOri.height * m_monster.Size;	
 
 		m_rCurrentOri.x = 0.5f*(Screen.width - m_rCurrentOri.width);		
-		m_rCurrentOri.y = m_fCupOffset + m_fSwitchDownInterval*Screen.height + (m_rOri.height - m_rCurrentOri.height);
+		m_rCurrentOri.y = m_fCupOffset + 0.2f*Screen.height + (m_rOri.height - m_rCurrentOri.height);
 			
 		m_rCurrent = m_rCurrentOri;
 		
@@ -922,7 +922,7 @@ public class GUIMonster : GUIBase
 		m_rSwitchDown.x = 0.5f*(Screen.width - m_rSwitchDown.width);		
 		// The down pose is raised by 0.1 of the screen height above the rest bottom, for the
 		// bounce at the end of a switch.
-		m_rSwitchDown.y = m_rOri.y + m_rOri.height - m_rSwitchDown.height - Screen.height * m_fSwitchReadyInterval;
+		m_rSwitchDown.y = m_rOri.y + m_rOri.height - m_rSwitchDown.height - Screen.height * 0.1f;
 	
 		//rotate
 		m_vRotateCenter.x = m_rCurrent.x + 0.5f * m_rCurrent.width;
@@ -1014,7 +1014,7 @@ public class GUIMonster : GUIBase
 			if(m_bRightRotate)
 			{
 				// The sway bounces between about -2 and +2 degrees, faster with a higher rate.
-				m_fAngle += fRate * m_fSwitchDownInterval;
+				m_fAngle += fRate * 0.2f;
 				if(m_fAngle >= 2)
 				{
 					m_bRightRotate = false;
@@ -1022,7 +1022,7 @@ public class GUIMonster : GUIBase
 			}
 			else
 			{
-				m_fAngle -= fRate * m_fSwitchDownInterval;
+				m_fAngle -= fRate * 0.2f;
 				
 				if(m_fAngle <= -2)
 				{
@@ -1035,7 +1035,7 @@ public class GUIMonster : GUIBase
 				// Wheel rate adds up at 0.1 per call, and each whole unit counts as one click. For
 				// example, a rate of 5 gives 0.5 per call, so there is one click every two calls.
 				// The remainder is kept.
-				m_fCurrentWheel += fRate * m_fSwitchReadyInterval;
+				m_fCurrentWheel += fRate * 0.1f;
 				if(m_fCurrentWheel >= 1f)
 				{
 					m_fCurrentWheel-=1;
@@ -1076,7 +1076,7 @@ public class GUIMonster : GUIBase
 		
 		m_iLevelUpTexIndex = 0;
 			
-		m_cLvlUp = new Color(1f, 1f, 1f, m_fSwitchDownInterval);
+		m_cLvlUp = new Color(1f, 1f, 1f, 0.2f);
 		
 		m_cLight = new Color(1f, 1f, 1f, 0f);
 		
@@ -1172,7 +1172,7 @@ public class GUIMonster : GUIBase
 			fOriY = rRect.y;
 			// Hearts drift toward the horizontal centre and up to 0.1 of the screen height, easing
 			// 5 times per second. Their alpha fades from 1 to 0 over the lifetime.
-			fTargetY = m_fSwitchReadyInterval*Screen.height;
+			fTargetY = 0.1f*Screen.height;
 		}
 		
 		public Rect rRect;

@@ -454,8 +454,8 @@ public class RopeController : GameController
                 // least as many entries as uiIDArray.
                 m_arPlayer[i] = m_arPlayerGO[i].GetComponent<RopePlayer>();
                 m_arAllPlayer[i] = m_arPlayer[i];
-				// m_cfCharMoveAboutEndRate (0.1) is used here as the starting height.
-				m_arPlayer[i].Y = m_cfCharMoveAboutEndRate;
+				// Every player starts at height 0.1.
+				m_arPlayer[i].Y = 0.1f;
                 m_arPlayer[i].ID = uiIDArray[i];
                 m_arPlayer[i].SetMaxSpeed(iMaxSpeed);
             }
@@ -475,7 +475,7 @@ public class RopeController : GameController
         m_mainPlayer = playerGO.GetComponent<RopePlayer>();
         // Putting the main player last makes its slot match the last entry of m_arfWaitReadyX.
         m_arAllPlayer[iPlayerCount] = m_mainPlayer;
-        m_mainPlayer.Y = m_cfCharMoveAboutEndRate;
+        m_mainPlayer.Y = 0.1f;
         m_mainPlayer.ID = playerID;
         m_mainPlayer.SetMaxSpeed(iMaxSpeed);
 
@@ -959,7 +959,7 @@ public class RopeController : GameController
         btWheel = (byte)Mathf.Round(m_fWheel * 100.0f);
         // Calories add up as wheel rate × seconds × 0.1. For example, a rate of 0.5 held for 60 s
         // adds 3.
-        m_fCalories += m_fWheel * Time.deltaTime * m_cfCharMoveAboutEndRate;
+        m_fCalories += m_fWheel * Time.deltaTime * 0.1f;
     }
 
     /// <summary>
@@ -1519,7 +1519,7 @@ public class RopeController : GameController
             if (Time.time >= fCharMoveTime)
             {
                 SendPosi();
-                fCharMoveTime = Time.time + 5.0f;
+                fCharMoveTime = Time.time + m_cfCharMoveRate;
 
             }
         }
@@ -1600,7 +1600,7 @@ public class RopeController : GameController
             if (null != kPlayer)
             {
                 // iX is height in tenths (see SendPosi). For example, 123 becomes 12.3.
-                kPlayer.SetFixPosi(data.iX * m_cfCharMoveAboutEndRate);
+                kPlayer.SetFixPosi(data.iX * 0.1f);
                 kPlayer.RopeIndex = data.btRope;
             }
             else if (null != data)
@@ -1689,7 +1689,7 @@ public class RopeController : GameController
                 float fTime = ConvertServerTime(data.iTime);
                 Transform trans = go.transform;
                 // btRope selects the rope X. usY is in tenths, so 170 is placed at 17.
-                trans.position = new Vector3(m_arfRopeX[data.btRope], data.usY * m_cfCharMoveAboutEndRate, trans.position.z);
+                trans.position = new Vector3(m_arfRopeX[data.btRope], data.usY * 0.1f, trans.position.z);
                 SlideBarrier sildeBarrier = go.GetComponent<SlideBarrier>();
                 sildeBarrier.ID = data.usID;
                 Debug.Log(data.usID + " " + sildeBarrier.ID);

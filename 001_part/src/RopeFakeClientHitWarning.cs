@@ -49,18 +49,18 @@ public class RopeFakeClientHitWarning : MonoBehaviour {
         iList.Add(0);
         iList.Add(1);
         iList.Add(2);
-        // Per-rope score: -1 means blocked by a layer 8/12 trigger, positive counts layer 9/13
-        // triggers currently overlapping that rope.
+        // Per-rope score: -1 means blocked by a barrier or gate trigger, positive counts eatable
+        // and trigger-layer triggers currently overlapping that rope.
         m_ariPrefer = new int[3];
     }
 
     void OnCollisionStay(Collision collision) {
         foreach (ContactPoint pt in collision.contacts) {
-            GameObject oo = pt.otherCollider.gameObject;
+            GameObject goOther = pt.otherCollider.gameObject;
             // Each contacted rope is dropped from the free list; the first hit also arms a
             // decision 0.1 seconds later, unless the previous decision's cooldown is still
             // running.
-            if (oo.name.StartsWith("Apple_Pig_002") || oo.name.StartsWith("Grow")) {
+            if (goOther.name.StartsWith("Apple_Pig_002") || goOther.name.StartsWith("Grow")) {
                 Debug.DrawLine(trans.position - Vector3.up * 4f, pt.point);
                 // The rope is taken from the contact point's x, so a wide obstacle can remove
                 // several ropes across its contacts.
@@ -74,9 +74,9 @@ public class RopeFakeClientHitWarning : MonoBehaviour {
                         }
                     }
                 }
-            } else if (oo.layer == 8) {
-                Debug.DrawLine(trans.position - Vector3.up * 4f, oo.transform.position);
-                int iRope = RopeController.GetXRopeIndex(oo.transform.position.x);
+            } else if (goOther.layer == RopeController.m_iBarrierLayer) {
+                Debug.DrawLine(trans.position - Vector3.up * 4f, goOther.transform.position);
+                int iRope = RopeController.GetXRopeIndex(goOther.transform.position.x);
                 if (iList.Contains(iRope)) {
                     iList.Remove(iRope);
                     if (!m_bIsReadyJump) {
@@ -96,8 +96,8 @@ public class RopeFakeClientHitWarning : MonoBehaviour {
         // A negative index means the trigger is not over any rope and is ignored.
         if (iRope >= 0) {
             switch (hit.gameObject.layer) {
-                case 8:
-                case 12:
+                case RopeController.m_iBarrierLayer:
+                case RopeController.m_iGateLayer:
                     m_ariPrefer[iRope] = -1;
                     if (!m_bIsReadyJump) {
                         if (Time.time > fTime) {
@@ -106,8 +106,8 @@ public class RopeFakeClientHitWarning : MonoBehaviour {
                         }
                     }
                     break;
-                case 9:
-                case 13:
+                case RopeController.m_iEatableLayer:
+                case RopeController.m_iTriggerLayer:
                     // A rope already marked -1 stays blocked; positive counts only grow on ropes
                     // not marked blocked.
                     if (m_ariPrefer[iRope] >= 0) {
@@ -130,14 +130,14 @@ public class RopeFakeClientHitWarning : MonoBehaviour {
             return;
         }
         switch (hit.gameObject.layer) {
-            case 8:
-            case 12:
+            case RopeController.m_iBarrierLayer:
+            case RopeController.m_iGateLayer:
                 // Leaving a blocking trigger resets the rope to neutral even if another blocking
                 // trigger still overlaps it.
                 m_ariPrefer[iRope] = 0;
                 break;
-            case 9:
-            case 13:
+            case RopeController.m_iEatableLayer:
+            case RopeController.m_iTriggerLayer:
                 // Clamped at zero so an exit without a matching enter cannot push the rope into
                 // the blocked range.
                 if (m_ariPrefer[iRope] > 0) {

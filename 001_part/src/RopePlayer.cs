@@ -10,8 +10,7 @@ using System.Collections.Generic;
 public class RopePlayer : GamePlayer {
     #region 变量
     /// <summary>
-    /// Ground speed multiplier while on slime; also reused as the alpha pulse length for the SUPER
-    /// state.
+    /// Ground speed multiplier while on slime.
     /// </summary>
     private const float m_fOnSlimeSpeed = 0.3f;
 
@@ -780,7 +779,7 @@ public class RopePlayer : GamePlayer {
                     }
                     switch (m_listState[i].prop.eType) {
                         case eSkillType.SUPER:
-                            m_color.a = Mathf.PingPong(Time.time, m_fOnSlimeSpeed) + 0.5f;
+                            m_color.a = Mathf.PingPong(Time.time, 0.3f) + 0.5f;
                             break;
                         case eSkillType.SLOW:
                             // SLOW and FAST add up; for example max 20 with slow 5 and fast 3

@@ -283,7 +283,7 @@ public class SeaController : GameController
 				m_arPlayer[i] = m_arPlayerGO[i].GetComponent<SeaPlayer>();
 				m_arAllPlayer[i] = m_arPlayer[i];
 				
-				m_arPlayer[i].Y = fCharMoveCommandRate;
+				m_arPlayer[i].Y = 0.1f;
 				m_arPlayer[i].ID = uiIDArray[i];
 				m_arPlayer[i].SetMaxSpeed( iMaxSpeed );
 			}
@@ -303,7 +303,7 @@ public class SeaController : GameController
 		// The main player is always the last entry of m_arAllPlayer.
 		m_arAllPlayer[iUseCount] = m_mainPlayer;
 		
-		m_mainPlayer.Y = fCharMoveCommandRate;
+		m_mainPlayer.Y = 0.1f;
 		m_mainPlayer.ID = iOwnID;
 		m_mainPlayer.SetMaxSpeed( iMaxSpeed );
 		
@@ -644,7 +644,7 @@ public class SeaController : GameController
 		fStem = Main.g_bikeInput.GetStemLean();
 		
 		// Calories grow with wheel rate times time times 0.1.
-		m_fCalories += fWheel * Time.deltaTime * fCharMoveCommandRate;
+		m_fCalories += fWheel * Time.deltaTime * 0.1f;
 	}
 	
 	public void UseSkill(int iSkill, MsgBase.Long6 iTarget)

@@ -317,7 +317,7 @@ public class SeaPlayer : GamePlayer
         m_fCenterX = (m_fMaxX - m_fMinX) * 0.5f + m_fMinX;
 
         // Layer 10 is the only layer the ground raycasts test against.
-        m_iGroundMask = 1 << 10;
+        m_iGroundMask = 1 << SeaController.m_iGroundLayer;
         m_fXLength = m_fMaxX - m_fMinX;
         // Maps the track width to 0..254 so an x position fits in one byte for the network.
         m_fXRatio = 254.0f / m_fXLength;
