@@ -107,7 +107,7 @@ public class BikeCalibrate : GUIBase
         BikeCalibratePersist pk = new BikeCalibratePersist();
         if (pk.Load(Main.g_pkMyBikeSystem.GetBikeID()))
         {
-            GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CInitData)null, (GUIBase.CStartData)null, false, true);
+            GUIManager.EnableGUI(eGUIName.LOGIN, null, null, false, true);
         }
     }
 
@@ -153,7 +153,7 @@ public class BikeCalibrate : GUIBase
                 if (bRRight == true)
                 {
                     m_eProcedure = EProcedure.STEER_RIGHT_LIMIT;
-                    m_lText.Text = Language.GetString((int)m_ariMsg[(int)m_eProcedure]);
+                    m_lText.Text = Language.GetString(m_ariMsg[(int)m_eProcedure]);
                     Debug.Log("m_iMinSteering " + m_iMinSteering);
                     Debug.Log(" ------- STEER_RIGHT_LIMIT ----------");
                 }
@@ -174,7 +174,7 @@ public class BikeCalibrate : GUIBase
                 if (bRRight == true)
                 {
                     m_eProcedure = EProcedure.STEER_MID_LIMIT;
-                    m_lText.Text = Language.GetString((int)m_ariMsg[(int)m_eProcedure]);
+                    m_lText.Text = Language.GetString(m_ariMsg[(int)m_eProcedure]);
                     Debug.Log(m_lText.Text);
                     Debug.Log("m_iMaxSteering " + m_iMaxSteering);
                     Debug.Log(" ------- STEER_MID_LIMIT ----------");
@@ -195,7 +195,7 @@ public class BikeCalibrate : GUIBase
                     Debug.Log("m_iMidSteering " + m_iMidSteering);
 
                     m_eProcedure = EProcedure.COMPLETE;
-                    m_lText.Text = Language.GetString((int)m_ariMsg[(int)m_eProcedure]);
+                    m_lText.Text = Language.GetString(m_ariMsg[(int)m_eProcedure]);
 
                     // > Set to BikeInput
                     Debug.Log(" ------- COMPLETE ------- ");
@@ -247,7 +247,7 @@ public class BikeCalibrate : GUIBase
     {
         // Removes this screen component only; its GameObject and loader stay until DestroyUI.
         Destroy(this.gameObject.GetComponent("BikeCalibrate"));
-        GUIManager.EnableGUI(eGUIName.LOGIN, (GUIBase.CInitData)null, (GUIBase.CStartData)null, false, true);
+        GUIManager.EnableGUI(eGUIName.LOGIN, null, null, false, true);
     }
     public override void EndUI()
     {

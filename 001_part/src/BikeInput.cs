@@ -127,7 +127,7 @@ public class BikeInput : MonoBehaviour {
 
     private TextureLoader texLoader;
 
-    private bool[] m_bButtonsDown = new bool[(int)m_iMaxButtonsEnum];
+    private bool[] m_bButtonsDown = new bool[m_iMaxButtonsEnum];
     
     private eBikeButton m_eDownButton = eBikeButton.NONE;
 
@@ -548,7 +548,7 @@ public class BikeInput : MonoBehaviour {
         {
             int iStyleIndex = (int)m_eCurrentBtnStyles[index];
 
-            if (m_bButtonsDown[(int)iKey])
+            if (m_bButtonsDown[iKey])
             {
                 if (null != m_btnTexHovers[iStyleIndex])
                 {
@@ -567,9 +567,6 @@ public class BikeInput : MonoBehaviour {
 
     private void checkInputKey(KeyCode eKey, eBikeButton eBtn)
     {
-        int iKey = (int)eBtn;
-        int index = iKey - 5;
-
         if (Input.GetKeyDown(eKey))
         {
             m_eDownButton = eBtn;

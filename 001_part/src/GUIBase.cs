@@ -53,14 +53,14 @@ public abstract class GUIBase : MonoBehaviour
 		{
 			// A duplicate name gets a numeric suffix, so "ok" becomes "ok0", then "ok1"; after
 			// 1000 tries the name is still taken and the control is left unregistered.
-			int num = 0;
-			string text = util.Name + num;
-			while (num < 1000 && this.m_dUtil.ContainsKey(text))
+			int iSuffix = 0;
+			string szName = util.Name + iSuffix;
+			while (iSuffix < 1000 && this.m_dUtil.ContainsKey(szName))
 			{
-				num++;
-				text = util.Name + num;
+				iSuffix++;
+				szName = util.Name + iSuffix;
 			}
-			util.Name = text;
+			util.Name = szName;
 			if (!this.m_dUtil.ContainsKey(util.Name))
 			{
 				this.m_dUtil.Add(util.Name, util);
@@ -92,52 +92,48 @@ public abstract class GUIBase : MonoBehaviour
 		{
 			this.m_szlistGUIKeys.Clear();
 		}
-		List<Vector2> list = new List<Vector2>();
+		List<Vector2> listPosi = new List<Vector2>();
 		if (this.m_dUtil == null)
 		{
 			return;
 		}
 		// Insertion sort into reading order: smaller y first, then smaller x on the same row. For
 		// (10,50), (5,20) and (30,20) the order is (5,20), (30,20), (10,50).
-		using (Dictionary<string, GUIUtil>.ValueCollection.Enumerator enumerator = this.m_dUtil.Values.GetEnumerator())
+		foreach (GUIUtil util in this.m_dUtil.Values)
 		{
-			while (enumerator.MoveNext())
+			if (this.m_szlistGUIKeys.Count == 0)
 			{
-				GUIUtil gUIUtil = enumerator.Current;
-				if (this.m_szlistGUIKeys.Count == 0)
+				listPosi.Add(new Vector2(util.Rect.x, util.Rect.y));
+				this.m_szlistGUIKeys.Add(util.Name);
+			}
+			else
+			{
+				bool bInserted = false;
+				for (int i = 0; i < this.m_szlistGUIKeys.Count; i++)
 				{
-					list.Add(new Vector2(gUIUtil.Rect.x, gUIUtil.Rect.y));
-					this.m_szlistGUIKeys.Add(gUIUtil.Name);
+					if (bInserted)
+					{
+						Debug.LogError("!");
+					}
+					if (util.Rect.y < listPosi[i].y)
+					{
+						listPosi.Insert(i, new Vector2(util.Rect.x, util.Rect.y));
+						this.m_szlistGUIKeys.Insert(i, util.Name);
+						bInserted = true;
+						break;
+					}
+					if (util.Rect.y == listPosi[i].y && util.Rect.x < listPosi[i].x)
+					{
+						listPosi.Insert(i, new Vector2(util.Rect.x, util.Rect.y));
+						this.m_szlistGUIKeys.Insert(i, util.Name);
+						bInserted = true;
+						break;
+					}
 				}
-				else
+				if (!bInserted)
 				{
-					bool flag = false;
-					for (int i = 0; i < this.m_szlistGUIKeys.Count; i++)
-					{
-						if (flag)
-						{
-							Debug.LogError("!");
-						}
-						if (gUIUtil.Rect.y < list[i].y)
-						{
-							list.Insert(i, new Vector2(gUIUtil.Rect.x, gUIUtil.Rect.y));
-							this.m_szlistGUIKeys.Insert(i, gUIUtil.Name);
-							flag = true;
-							break;
-						}
-						if (gUIUtil.Rect.y == list[i].y && gUIUtil.Rect.x < list[i].x)
-						{
-							list.Insert(i, new Vector2(gUIUtil.Rect.x, gUIUtil.Rect.y));
-							this.m_szlistGUIKeys.Insert(i, gUIUtil.Name);
-							flag = true;
-							break;
-						}
-					}
-					if (!flag)
-					{
-						list.Add(new Vector2(gUIUtil.Rect.x, gUIUtil.Rect.y));
-						this.m_szlistGUIKeys.Add(gUIUtil.Name);
-					}
+					listPosi.Add(new Vector2(util.Rect.x, util.Rect.y));
+					this.m_szlistGUIKeys.Add(util.Name);
 				}
 			}
 		}
@@ -281,14 +277,13 @@ public abstract class GUIBase : MonoBehaviour
 		{
 			return;
 		}
-		int num = -1;
-		num = this.m_iCurrentGUI + 1;
+		int iNext = this.m_iCurrentGUI + 1;
 		// Moving down from the last control wraps to the first.
-		if (num >= this.m_szlistGUIKeys.Count)
+		if (iNext >= this.m_szlistGUIKeys.Count)
 		{
-			num = 0;
+			iNext = 0;
 		}
-		this.m_iHotCurrentGUI = num;
+		this.m_iHotCurrentGUI = iNext;
 	}
 
 	protected virtual void OnIndexChanged()

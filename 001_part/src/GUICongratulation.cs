@@ -75,9 +75,9 @@ public class GUICongratulation : GUIBase
 		case GUICongratulation.eState.FADE_OUT:
 			if (Time.time < this.m_fFadeInTime)
 			{
-				float t2 = (this.m_fFadeInTime - Time.time) / this.m_fFadeOutInterval;
-				this.m_color.a = Mathf.Lerp(0f, 1f, t2);
-				this.m_lCon.Rect = Tools.LerpRectFromBottomCenter(this.rStart, this.rTarget, t2);
+				float t = (this.m_fFadeInTime - Time.time) / this.m_fFadeOutInterval;
+				this.m_color.a = Mathf.Lerp(0f, 1f, t);
+				this.m_lCon.Rect = Tools.LerpRectFromBottomCenter(this.rStart, this.rTarget, t);
 			}
 			else
 			{

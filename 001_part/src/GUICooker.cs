@@ -20,7 +20,7 @@ public class GUICooker : GUIBase
 		{
 			this.m_mon = (data as GUICooker.CCookerInitData).mon;
 		}
-		this.m_rGroup = new Rect(0.5f * (float)Screen.width - 0.35f * (float)Screen.height, 0.4f * (float)Screen.height, 0.3f * (float)Screen.height, 0.5f * (float)Screen.height);
+		this.m_rGroup = new Rect(0.5f * Screen.width - 0.35f * Screen.height, 0.4f * Screen.height, 0.3f * Screen.height, 0.5f * Screen.height);
 		this.m_loader = base.gameObject.AddComponent<TextureLoader>();
 		// Slot 1 is never filled, so ChangeState to that index would throw.
 		this.arState = new CCookerState[7];
@@ -163,11 +163,11 @@ public class GUICooker : GUIBase
 	private void ChangeState(eCookerState eStateTmp)
 	{
 		Debug.LogError("change " + eStateTmp);
-		int num = this.iCurrentState;
+		int iLast = this.iCurrentState;
 		this.iCurrentState = (int)eStateTmp;
 		this.arState[this.iCurrentState].fNextLeftTime = Time.time + this.arState[this.iCurrentState].fNextLeftIntervalStart;
 		// Carries the facing side over so the sprite does not flip when the state changes.
-		this.arState[this.iCurrentState].bIsLeft = this.arState[num].bIsLeft;
+		this.arState[this.iCurrentState].bIsLeft = this.arState[iLast].bIsLeft;
 		this.arState[this.iCurrentState].m_eCurrentGrowth = this.m_mon.GrowthState;
 		// Runs one Update at once so the new state is positioned before its first draw.
 		this.Update();

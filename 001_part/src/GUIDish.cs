@@ -16,9 +16,9 @@ public class GUIDish : GUIBase
 	{
 		// The window is shifted off-screen to the left, presumably to be moved into view by
 		// another screen.
-		this.m_rWindow.x = (float)(-(float)Screen.width);
-		this.m_rWindow.width = (float)Screen.width;
-		this.m_rWindow.height = (float)Screen.height;
+		this.m_rWindow.x = -Screen.width;
+		this.m_rWindow.width = Screen.width;
+		this.m_rWindow.height = Screen.height;
 		Debug.LogError("init dish");
 		Dictionary<string, GUIData> dData = GUIManager.GetData(eGUIName.DISH);
 		this.m_loader = base.gameObject.AddComponent<TextureLoader>();

@@ -73,8 +73,7 @@ public class GUILogin : GUIBase {
         if(String.Empty!=m_textFieldName.Text)
         {
           String savedAccount = Main.LoadPersistString("account");
-          bool b=savedAccount==m_textFieldName.Text;
-          if(b==false)
+          if(savedAccount!=m_textFieldName.Text)
           {
            Main.SavePersistString("account",m_textFieldName.Text);
           }
@@ -86,8 +85,7 @@ public class GUILogin : GUIBase {
         if(String.Empty!=m_tfPwd.Text)
         {
           String savedPwd = Main.LoadPersistString("pwd");
-          bool b=savedPwd==m_tfPwd.Text;
-          if(b==false)
+          if(savedPwd!=m_tfPwd.Text)
           {
            Main.SavePersistString("pwd",m_tfPwd.Text);
           }

@@ -357,8 +357,6 @@ public class GUIManager : MonoBehaviour
                 }
 
                 string[] szLines = szContext.Split('\n');
-                string[] szSplit = null;
-                int[] iTmps = new int[4];
                 foreach (string szLine in szLines)
                 {
                     // Lines of 3 characters or fewer are treated as blank and skipped.

@@ -193,7 +193,7 @@ public class GUIMatch : GUIBase {
 		if (null != datas && datas.Length > 0) {
 			for (int i = 0; i < datas.Length; ++i) {
 				if (null == datas[i]) {
-					m_uiRoomMem[i] = (MsgBase.Long6)0;
+					m_uiRoomMem[i] = 0;
 					continue;
 				}
 				// Room player i occupies match slot i + 1. Entries are only recorded while the
@@ -265,7 +265,7 @@ public class GUIMatch : GUIBase {
 						// Clearing the slot makes a later enter by any player count as a new Enter
 						// rather than a ReEnter.
 						if (tmp.uiPlayerID == m_uiRoomMem[j]) {
-							m_uiRoomMem[j] = (MsgBase.Long6)0;
+							m_uiRoomMem[j] = 0;
 							match.Leave (j + 1);
 							break;
 						}
@@ -312,19 +312,19 @@ public class GUIMatch : GUIBase {
 	void OnPlayerEnter (NetProtocol.G2C_PlyEnter tmp) {
 		Debug.Log ("[GUIMatch] G2C_PlyEnter data " + tmp + " match " + match);
 		if (null != tmp && null != match) {
-			MsgBase.Long6 index = (MsgBase.Long6)Main.GetRoomPlayerIndex (tmp.uiPlayerID);
+			int index = Main.GetRoomPlayerIndex (tmp.uiPlayerID);
 			Debug.Log ("[GUIMatch] id " + tmp.uiPlayerID + " index " + index);
 			// A negative index means the id is not in the room list, and the message is ignored.
-			if (0 <= (int)index) {
-				int iMatchIndex = (int)index + 1;
+			if (0 <= index) {
+				int iMatchIndex = index + 1;
 				// A zero slot gets a fresh Enter. An occupied slot is refreshed with ReEnter.
-				if ((MsgBase.Long6)0 == m_uiRoomMem[(int)index]) {
+				if (0 == m_uiRoomMem[index]) {
 					match.Enter (iMatchIndex, tmp.szName);
 				} else {
 					match.ReEnter (iMatchIndex, tmp.szName);
 				}
 				m_arNameCard[iMatchIndex].SetData (tmp);
-				m_uiRoomMem[(int)index] = tmp.uiPlayerID;
+				m_uiRoomMem[index] = tmp.uiPlayerID;
 				for (int i = 0; i < m_uiRoomMem.Length; ++i) {
 					Debug.Log ("i " + m_uiRoomMem[i]);
 				}

@@ -89,10 +89,9 @@ public class GUIMenu : GUIBase
 
             // Tiles are laid out at x = 0 inside their own group. The menu places each one by
             // shifting that group.
-            float x = m_rBGMin.x = m_rBGMax.x = 0;
+            m_rBGMin.x = m_rBGMax.x = 0;
             m_rBG = m_rBGMin;
             m_btn.Rect = m_rBG;
-            x = m_rBGMin.x;
 
             // The name label is pinned to the bottom edge of the background and spans its full
             // width.
@@ -139,13 +138,13 @@ public class GUIMenu : GUIBase
             switch (m_eState)
             {
                 case eState.MAX:
-                    if (null != (Object)m_texSelect)
+                    if (null != m_texSelect)
                     {
                         GUI.DrawTexture(m_rBG, m_texSelect);
                     }
                     break;
                 case eState.MIN:
-                    if (null != (Object)m_texNormal)
+                    if (null != m_texNormal)
                     {
                         GUI.DrawTexture(m_rBG, m_texNormal);
                     }
@@ -153,12 +152,12 @@ public class GUIMenu : GUIBase
                 case eState.SCALE:
                 case eState.RECORVER:
                     Color color = GUI.color;
-                    if (null != (Object)m_texSelect)
+                    if (null != m_texSelect)
                     {
                         GUI.color = m_cBgMax;
                         GUI.DrawTexture(m_rBG, m_texSelect);
                     }
-                    if (null != (Object)m_texNormal)
+                    if (null != m_texNormal)
                     {
                         GUI.color = m_cBgMin;
                         GUI.DrawTexture(m_rBG, m_texNormal);
@@ -167,7 +166,7 @@ public class GUIMenu : GUIBase
                     break;
             }
 
-            if (null != (Object)m_texPic)
+            if (null != m_texPic)
             {
                 GUI.DrawTexture(m_rPic, m_texPic);
             }
@@ -436,12 +435,12 @@ public class GUIMenu : GUIBase
         Main.SetGameType(eGameType.ROPE_GOLD);
         GUIManager.EnableGUI(eGUIName.GAME_README, null, null, false, true);
     }
-    void OnSea(System.EventArgs e)
+    void OnSea(EventArgs e)
     {
         Main.SetGameType(eGameType.SEA_SPEED);
         GUIManager.EnableGUI(eGUIName.GAME_README, null, null, false, true);
     }
-    void OnLib(System.EventArgs e)
+    void OnLib(EventArgs e)
     {
     }
 
@@ -456,7 +455,7 @@ public class GUIMenu : GUIBase
     /// <summary>
     /// Shows login before ending this menu, then tells the server the player is quitting.
     /// </summary>
-    void OnBack(System.EventArgs e)
+    void OnBack(EventArgs e)
     {
         GUIManager.EnableGUI(eGUIName.LOGIN, null, null, false, false);
         EndUI();

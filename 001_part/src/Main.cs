@@ -69,12 +69,12 @@ public class Main : MonoBehaviour
             yield return StartCoroutine(lan.Init(eLanguageType.CHINESE));
         }
         {
-            EffectManager effect = gameObject.AddComponent<EffectManager>();
+            gameObject.AddComponent<EffectManager>();
         }
         {
-            PropManager prop = gameObject.AddComponent<PropManager>();
+            gameObject.AddComponent<PropManager>();
         }
-        { MapDataManager map = gameObject.AddComponent<MapDataManager>(); }
+        { gameObject.AddComponent<MapDataManager>(); }
         {
             m_pkMusicPlayer = gameObject.AddComponent<MusicPlayer>();
             // Music only starts if initialization succeeded. If it failed, startup continues

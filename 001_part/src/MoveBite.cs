@@ -99,7 +99,7 @@ public class MoveBite : MonoBehaviour
 
         // Entering the range only starts a bite from NORMAL; entering during any other state only
         // updates m_bIsInRange.
-        if((int)m_eState == (int)eState.NORMAL)
+        if(m_eState == eState.NORMAL)
         {
             SwitchState(eState.EAT);
         }

@@ -16,14 +16,14 @@ public class PlayerTexture : MonoBehaviour
 
         // If the prefab is missing, only this component is destroyed; its GameObject remains.
         Object prefab = Resources.Load("Character/Prefab/" + szName);
-        if (null == (Object)prefab)
+        if (null == prefab)
         {
             Debug.LogError("null Character/Prefab/" + szName);
             Destroy(this);
             return;
         }
         targetGo = Instantiate(prefab) as GameObject;
-        if (null != (Object)targetGo)
+        if (null != targetGo)
         {
             targetGo.layer = iLayer;
         }

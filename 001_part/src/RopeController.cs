@@ -1200,15 +1200,14 @@ public class RopeController : GameController
                         }
                         if (!bIsFound)
                         {
-                            m_instance.UseSkill(3, (MsgBase.Long6)0);
+                            m_instance.UseSkill(3, 0);
                         }
                     }
                     else if (go.name.StartsWith("prop_attack1"))
                     {
                         // prop_attack1 hits only the highest rival above the main player. The
                         // strict > keeps the first one found when heights are equal.
-                        float fMaxY = m_mainPlayer.Y;
-                        float fY = fMaxY;
+                        float fY = m_mainPlayer.Y;
                         int iIndex = -1;
                         if (null != m_arPlayer)
                         {
@@ -1229,7 +1228,7 @@ public class RopeController : GameController
                         }
                         else
                         {
-                            m_instance.UseSkill(4, (MsgBase.Long6)0);
+                            m_instance.UseSkill(4, 0);
                         }
                     }
                     else if (go.name.StartsWith("prop_drop"))
@@ -1383,7 +1382,7 @@ public class RopeController : GameController
                         }
                         if (!bIsFound)
                         {
-                            m_instance.UseSkillFake(3, (MsgBase.Long6)0);
+                            m_instance.UseSkillFake(3, 0);
                         }
                     }
                     else if (go.name.StartsWith("prop_attack1"))
@@ -1397,7 +1396,7 @@ public class RopeController : GameController
                         }
                         if (!bIsFound)
                         {
-                            m_instance.UseSkillFake(4, (MsgBase.Long6)0);
+                            m_instance.UseSkillFake(4, 0);
                         }
                     }
                     else if (go.name.StartsWith("prop_drop"))
@@ -1660,7 +1659,7 @@ public class RopeController : GameController
         // stamp from the player onto itself.
         ApplySkill(m_fSetStemInterval, 1, data.uiPlayerID, data.uiPlayerID);
 
-        int iKey = (int)data.usID;
+        int iKey = data.usID;
         if (m_dSlideBarrier.ContainsKey(iKey))
         {
             // The barrier is removed on every client once the server confirms the hit. An unknown
@@ -1681,7 +1680,7 @@ public class RopeController : GameController
             return;
         }
         // A duplicate add for an existing ID is ignored.
-        if (!m_dSlideBarrier.ContainsKey((int)data.usID))
+        if (!m_dSlideBarrier.ContainsKey(data.usID))
         {
             GameObject go = Instantiate(slideBarrierPerfab) as GameObject;
             if (null != go)
@@ -1694,7 +1693,7 @@ public class RopeController : GameController
                 sildeBarrier.ID = data.usID;
                 Debug.Log(data.usID + " " + sildeBarrier.ID);
                 sildeBarrier.Active(fTime);
-                m_dSlideBarrier.Add((int)data.usID, sildeBarrier);
+                m_dSlideBarrier.Add(data.usID, sildeBarrier);
             }
         }
     }
