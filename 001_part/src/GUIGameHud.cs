@@ -408,9 +408,9 @@ public class GUIGameHud : GUIBase
 		m_lTime.Text = szTime;
 	}
 	
-	public void SetMsg( string szTime )
+	public void SetMsg( string szMsg )
 	{
-		m_lMsg.Text = szTime;
+		m_lMsg.Text = szMsg;
 	}
 	
 	public void UpdateOtherPosi( int iIndex, float fY, float fX )

@@ -190,10 +190,8 @@ public class GUIMonster : GUIBase
 		queueHeartBurst = new Queue<EffectTexture>();
 		queueWater = new Queue<EffectTexture>();
 		m_rWaterTmp = new Rect();
-		float fTmp = Mathf.Max(Screen.height, Screen.width);
-		m_rWaterTmp.height = m_rWaterTmp.width = fTmp;
-		fTmp = 0;
-		m_rWaterTmp.y = m_rWaterTmp.x = fTmp;
+		m_rWaterTmp.height = m_rWaterTmp.width = Mathf.Max(Screen.height, Screen.width);
+		m_rWaterTmp.y = m_rWaterTmp.x = 0;
 		
 		//light
 		m_rLight = dData["light"].rect;

@@ -218,36 +218,36 @@ public class GUIResult : GUIBase
 			break;
 		}
 		
-		int[] aiIndex = null;
-		MsgBase.Long6[] aTarget = null;
-		Main.GetResult(out aiIndex, out aTarget);
+		int[] aiScore = null;
+		MsgBase.Long6[] aID = null;
+		Main.GetResult(out aiScore, out aID);
 		
 		// Distinct scores in ascending order; tied scores share a rank.
-		List<int> lThird = new List<int>();
+		List<int> listScore = new List<int>();
 		
 		Debug.Log( "--- uiID[i]  iScore[i]" );
-		for(int i = 0 ; i < aiIndex.Length ; ++i )
+		for(int i = 0 ; i < aiScore.Length ; ++i )
 		{
-			Debug.Log( aTarget[i]+" "+aiIndex[i] );
-			if( !lThird.Contains(aiIndex[i]) )
-				lThird.Add(aiIndex[i]);
+			Debug.Log( aID[i]+" "+aiScore[i] );
+			if( !listScore.Contains(aiScore[i]) )
+				listScore.Add(aiScore[i]);
 		}
-		lThird.Sort();
+		listScore.Sort();
 		
 		Debug.Log( "--- uiID[i]  uiNum[i]" );
-		int[] aNum = new int[aTarget.Length];
+		int[] aiRank = new int[aID.Length];
 		int iMin = 999;
 		int iMax = -999;
-		for( int i = 0 ; i < aTarget.Length ; ++i )
+		for( int i = 0 ; i < aID.Length ; ++i )
 		{
 			// Rank 3 minus the score's position, so with scores 10, 20, 30, 40 the best gets 0 and
 			// the worst 3; with fewer distinct scores the ranks start above 0, which iMin
 			// corrects.
-			aNum[i] = 3-lThird.IndexOf(aiIndex[i]);
-			if(iMin > aNum[i] ) iMin = aNum[i];
-			if(iMax < aNum[i] ) iMax = aNum[i];
+			aiRank[i] = 3-listScore.IndexOf(aiScore[i]);
+			if(iMin > aiRank[i] ) iMin = aiRank[i];
+			if(iMax < aiRank[i] ) iMax = aiRank[i];
 			
-			Debug.Log( aTarget[i]+" "+aNum[i] );
+			Debug.Log( aID[i]+" "+aiRank[i] );
 		}
 		
 		// Podium x, marker x and marker height, as fractions of the screen; afX and afCap go by
@@ -260,22 +260,22 @@ public class GUIResult : GUIBase
 		// Outer loop by rank so iIndex places podiums left to right from best to worst.
 		for( int j = 0 ; j < 4 ; ++j )
 		{
-			for( int i = 0 ; i < aNum.Length ; ++i )
+			for( int i = 0 ; i < aiRank.Length ; ++i )
 			{
-				if(aNum[i] == j)
+				if(aiRank[i] == j)
 				{
 					// Rank shifted so the best present score is 0; e.g. two distinct scores give
 					// ranks 2 and 3, shifted to 0 and 1.
-					int iTmpID = j-iMin;
+					int iShiftedRank = j-iMin;
 					string szScore = string.Empty;
 					switch(eType)
 					{
 					case eGameType.ROPE_DISTANCE:
 						// Distance scores are held in tenths, so 123 prints as 12.3.
-						szScore = string.Format(szScoreFormat, aiIndex[i]*0.1f);
+						szScore = string.Format(szScoreFormat, aiScore[i]*0.1f);
 						break;
 					case eGameType.ROPE_GOLD:
-						szScore = string.Format(szScoreFormat, aiIndex[i]);
+						szScore = string.Format(szScoreFormat, aiScore[i]);
 						break;
 					default:
 						break;
@@ -283,22 +283,22 @@ public class GUIResult : GUIBase
 					
 					// A new-record mark appears only for the local player beating the stored high
 					// score.
-					bool bIsNew = ((aTarget[i] == Main.GetMainPlayerID()) && (aiIndex[i] > Main.GetHighScore()));
-					Debug.Log(bIsNew+" "+aTarget[i]+" "+Main.GetMainPlayerID()+" "+aiIndex[i]+" "+Main.GetHighScore() );
+					bool bIsNew = ((aID[i] == Main.GetMainPlayerID()) && (aiScore[i] > Main.GetHighScore()));
+					Debug.Log(bIsNew+" "+aID[i]+" "+Main.GetMainPlayerID()+" "+aiScore[i]+" "+Main.GetHighScore() );
 					m_arPodium[i].SetData(
 							Screen.width*afX[iIndex],
-							aTarget[i]==0?-1:iTmpID,
-							Main.GetUserName( aTarget[i] ),
+							aID[i]==0?-1:iShiftedRank,
+							Main.GetUserName( aID[i] ),
 							szScore,
 							bIsNew
 							);
 					
-					Debug.Log( ""+iTmpID+" "+iMax+" "+j );
+					Debug.Log( ""+iShiftedRank+" "+iMax+" "+j );
 					m_controller.SetPlayerResultPosi(
-							aTarget[i],
+							aID[i],
 							Screen.width*afCap[iIndex],
-							Screen.height*afResult[iTmpID],
-							iTmpID==0,
+							Screen.height*afResult[iShiftedRank],
+							iShiftedRank==0,
 							iMax==j );
 					
 					iIndex++;
