@@ -245,10 +245,9 @@ public class SeaPlayer : GamePlayer
                 }
                 else
                 {
-                    // A live effect of type value 0 or STUCK forces speed to zero and stops the
-                    // scan, so later-checked effects are neither applied nor expired on this
-                    // update.
-                    if ((int)m_listState[_i].prop.eType == 0
+                    // A live FREEZE or STUCK forces speed to zero and stops the scan, so
+                    // later-checked effects are neither applied nor expired on this update.
+                    if (m_listState[_i].prop.eType == eSkillType.FREEZE
                         || m_listState[_i].prop.eType == eSkillType.STUCK)
                     {
                         fMaxSpeedCurrent = 0;
