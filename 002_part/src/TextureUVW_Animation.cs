@@ -19,10 +19,10 @@ public partial class TextureUVW_Animation : MonoBehaviour
 
         // The offset grows without wrapping, so UVMapX is texture widths per second; 0.1 makes one
         // full pass every 10 seconds.
-        float uSpeed = Time.time * UVMapX;
-        float vSpeed = Time.time * UVMapY;
+        float uOffset = Time.time * UVMapX;
+        float vOffset = Time.time * UVMapY;
 
-        renderer.material.SetTextureOffset("_MainTex", new Vector2(uSpeed, vSpeed));
+        renderer.material.SetTextureOffset("_MainTex", new Vector2(uOffset, vOffset));
         renderer.material.SetTextureScale("_MainTex", size);
 
     }

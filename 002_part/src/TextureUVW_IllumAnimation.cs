@@ -25,11 +25,11 @@ public partial class TextureUVW_IllumAnimation : MonoBehaviour
     {
         Vector2 size = new Vector2(1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);
 
-        float uSpeed = Time.time * UVMapX;
-        float vSpeed = Time.time * UVMapY;
+        float uOffset = Time.time * UVMapX;
+        float vOffset = Time.time * UVMapY;
 
         // Only the glow texture moves here; _MainTex is left alone.
-        renderer.material.SetTextureOffset("_Illum", new Vector2(uSpeed, vSpeed));
+        renderer.material.SetTextureOffset("_Illum", new Vector2(uOffset, vOffset));
         renderer.material.SetTextureScale("_Illum", size);
     }
 }
